@@ -8,6 +8,7 @@ using XUPorterJSON;
 
 public class Aux_UnityAndroid : MonoBehaviour
 {
+    public static Aux_UnityAndroid Inst { get { return Glb<Aux_UnityAndroid>.Inst; } }
     public static readonly string PAGE_MAIN = "main";
     public static readonly string PAGE_HOME = "home";
     public static readonly string PAGE_PAUSE = "pause";

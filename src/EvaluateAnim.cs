@@ -1,6 +1,5 @@
 using UnityEngine;
 using Spine;
-using GameUtil;
 /*
  *	评价动画 - 左上角星星动画的表现
  * 

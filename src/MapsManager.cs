@@ -360,7 +360,7 @@ public class MapsManager : MonoBehaviour
             yield return new WaitForSeconds(HideTime);
             Levels[LevelN].gameObject.SetActive(true);
             int LevelCount = preLevelInMap + LevelN + 1;
-            Levels[LevelN].transform.FindChild("Level").GetComponent<LevelInMap>().setLevel(M_GameData.getLevelState(LevelCount), LevelCount, M_GameData.getLevelStar(LevelCount));
+            Levels[LevelN].transform.FindChild("Level").GetComponent<LevelInMap>().setLevel(M_GameData.getLevelState(LevelCount), LevelCount, M_GameData.getLevelStar(LevelCount), false);
             addListener(Levels[LevelN]);
             loadLevelInfo(LevelCount);
         }

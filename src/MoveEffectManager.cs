@@ -371,9 +371,9 @@ public class MoveEffectManager : MonoBehaviour
             // pieces only while it is not full.
             if (towards != 0 && m_levelManager.isMod_Collect)
             {
-                if ((m_color == m_levelManager.m_Collections[0] && !m_levelManager.isCollection1Full ||
-                   m_color == m_levelManager.m_Collections[1] && !m_levelManager.isCollection2Full ||
-                   m_color == m_levelManager.m_Collections[2] && !m_levelManager.isCollection3Full))
+                if (((Collections)m_color == m_levelManager.m_Collections[0] && !m_levelManager.isCollection1Full ||
+                   (Collections)m_color == m_levelManager.m_Collections[1] && !m_levelManager.isCollection2Full ||
+                   (Collections)m_color == m_levelManager.m_Collections[2] && !m_levelManager.isCollection3Full))
                 {
                     int index = m_levelManager.checkCollectionColor(m_color);
                     // Index values of 1 or more pick a goal slot. Otherwise the piece is destroyed
@@ -896,9 +896,9 @@ public class MoveEffectManager : MonoBehaviour
             }
             if (towards != 0 && m_levelManager.isMod_Collect)
             {
-                if ((m_color == m_levelManager.m_Collections[0] && !m_levelManager.isCollection1Full ||
-                   m_color == m_levelManager.m_Collections[1] && !m_levelManager.isCollection2Full ||
-                   m_color == m_levelManager.m_Collections[2] && !m_levelManager.isCollection3Full))
+                if (((Collections)m_color == m_levelManager.m_Collections[0] && !m_levelManager.isCollection1Full ||
+                   (Collections)m_color == m_levelManager.m_Collections[1] && !m_levelManager.isCollection2Full ||
+                   (Collections)m_color == m_levelManager.m_Collections[2] && !m_levelManager.isCollection3Full))
                 {
                     int index = m_levelManager.checkCollectionColor(m_color);
                     if (index > 0)

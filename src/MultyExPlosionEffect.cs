@@ -1,5 +1,6 @@
 using UnityEngine;
 using Spine;
+using AnimationState = Spine.AnimationState;
 
 /// <summary>
 /// Spine-driven board effect whose animation events trigger the game actions: chain explosions,

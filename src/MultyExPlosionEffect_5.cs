@@ -1,5 +1,6 @@
 using UnityEngine;
 using Spine;
+using AnimationState = Spine.AnimationState;
 
 /// <summary>
 /// Effect whose "baozha_5" animation removes its parent item when it ends.

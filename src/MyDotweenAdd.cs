@@ -4,13 +4,13 @@ using DG.Tweening;
 /// Static helpers that fade a whole UI object through a CanvasGroup, so all child graphics fade
 /// together.
 /// </summary>
-public class MyDotweenAdd : UnityEngine.MonoBehaviour
+public static class MyDotweenAdd
 {
 
     /// <summary>
     ///  淡入
     /// </summary>
-    public static void FadeTo(UnityEngine.GameObject target,float EndValue,float duration, DG.Tweening.Ease easeType = DG.Tweening.Ease.Linear)
+    public static void FadeTo(this UnityEngine.GameObject target,float EndValue,float duration, DG.Tweening.Ease easeType = DG.Tweening.Ease.Linear)
     {
         UnityEngine.CanvasGroup m_CanvansGroup;
         // A CanvasGroup is added on first use and reused afterwards, so repeated fades on the same
@@ -30,7 +30,7 @@ public class MyDotweenAdd : UnityEngine.MonoBehaviour
     /// <summary>
     ///  淡出
     /// </summary>
-    public static void FadeFrom(UnityEngine.GameObject target, float StartValue, float duration, DG.Tweening.Ease easeType = DG.Tweening.Ease.Linear)
+    public static void FadeFrom(this UnityEngine.GameObject target, float StartValue, float duration, DG.Tweening.Ease easeType = DG.Tweening.Ease.Linear)
     {
         UnityEngine.CanvasGroup m_CanvansGroup;
         if (target.GetComponent<UnityEngine.CanvasGroup>() == null)

@@ -126,7 +126,7 @@ public class StoneManager : MonoBehaviour {
 	}
 
 	// 根据生成时的类型语速度生成对应的动画
-	public void SetStone(M_SquareState state, bool isStart){
+	public void SetStone(M_SquareState state, bool isStart = false){
 		m_animation = transform.FindChild("Item").GetComponent<SkeletonAnimation>();
 		m_animation.state.Complete += state_Complete;
 		m_animation.state.Event += state_Event;

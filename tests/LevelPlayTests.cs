@@ -1,0 +1,182 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The engine stand-in is one static world, so test classes must not run in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The level scene played through the host's scene builder and a player's finger
+/// (Host.LevelInput): opening a level, swaps that match and that don't, goals, steps, the end.</summary>
+public class LevelPlayTests
+{
+    /// <summary>A fresh world with the level scene registered and level <paramref name="level"/>
+    /// chosen, as the map's Play button leaves it; plays until the board takes input.</summary>
+    internal static void OpenLevel(int level)
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "lvl_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        EngineHost.Reset(dir);
+        EngineHost.RegisterScene("TitleSence", () => { });
+        EngineHost.RegisterScene("MapSence", () => { });
+        EngineHost.RegisterScene("LevelSence", Host.Scenes.LevelScene.Build);
+        Host.Scenes.LevelScene.RegisterAssets();
+        M_GameData.setMapLevel(level);
+        PlayerPrefs.SetInt("MapLevel", level);
+        EngineHost.LoadScene("LevelSence");
+        WaitForPlay(15);
+    }
+
+    internal static void WaitForPlay(float seconds)
+    {
+        for (int i = 0; i < seconds * 40; i++)
+        {
+            EngineHost.Frame();
+            if (M_GamePlay.Instance != null && M_GamePlay.Instance.m_gameState == M_GameState.playing) return;
+        }
+    }
+
+    internal static int Steps() { return LevelManager.Instance.getSteps(); }
+
+    internal static string HeadText(string path)
+    {
+        var t = EngineHost.FindPath("UIHead/Scaler/Head/" + path);
+        return t == null ? null : t.GetComponent<Text>().text;
+    }
+
+    internal static int ColourAt(int x, int y)
+    {
+        var go = M_GamePlay.Instance.ItemPool[x, y];
+        if (go == null) return -1;
+        var im = go.GetComponent<ItemManager>();
+        if (im.ItemType != M_ItemType.Normal || !M_GamePlay.Instance.FloorPool[x, y].CanMove) return -1;
+        return (int)im.m_Color;
+    }
+
+    /// <summary>Whether the cell (x,y) would be in a line of three after the colours in c are read.</summary>
+    static bool InLine(Func<int, int, int> c, int x, int y)
+    {
+        int k = c(x, y);
+        if (k <= 0) return false;
+        int h = 1, v = 1;
+        for (int i = x - 1; i >= 0 && c(i, y) == k; i--) h++;
+        for (int i = x + 1; i < 9 && c(i, y) == k; i++) h++;
+        for (int j = y - 1; j >= 0 && c(x, j) == k; j--) v++;
+        for (int j = y + 1; j < 9 && c(x, j) == k; j++) v++;
+        return h >= 3 || v >= 3;
+    }
+
+    /// <summary>A neighbouring pair of plain pieces whose exchange makes (or, with want=false,
+    /// doesn't make) a line of three.</summary>
+    internal static int[] FindSwap(bool want)
+    {
+        for (int y = 0; y < 9; y++)
+            for (int x = 0; x < 9; x++)
+                foreach (var d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
+                {
+                    int x2 = x + d[0], y2 = y + d[1];
+                    if (x2 > 8 || y2 > 8 || ColourAt(x, y) < 0 || ColourAt(x2, y2) < 0) continue;
+                    Func<int, int, int> c = (i, j) =>
+                        i == x && j == y ? ColourAt(x2, y2) : i == x2 && j == y2 ? ColourAt(x, y) : ColourAt(i, j);
+                    bool makes = InLine(c, x, y) || InLine(c, x2, y2);
+                    if (makes == want) return new[] { x, y, x2, y2 };
+                }
+        return null;
+    }
+
+    [Fact]
+    public void OpenLevel_ShowsBoardGoalsAndSteps()
+    {
+        OpenLevel(1);
+        Assert.Equal(M_GameState.playing, M_GamePlay.Instance.m_gameState);
+        Assert.Null(FindLineOnBoard());
+        Assert.Equal(Steps().ToString(), HeadText("StepOrTime/Step_Text"));
+        Assert.True(Steps() > 0);
+        Assert.Contains("/", HeadText("Condition1/NeedCount"));
+        Assert.StartsWith("Score:", HeadText("Score/Score_Text"));
+    }
+
+    static int[] FindLineOnBoard()
+    {
+        for (int y = 0; y < 9; y++)
+            for (int x = 0; x < 9; x++)
+                if (InLine(ColourAt, x, y)) return new[] { x, y };
+        return null;
+    }
+
+    [Fact]
+    public void MatchingSwap_ClearsScoresAndSpendsOneStep()
+    {
+        OpenLevel(1);
+        int steps = Steps();
+        var s = FindSwap(true);
+        Assert.NotNull(s);
+        Host.LevelInput.Swap(s[0], s[1], s[2], s[3]);
+        EngineHost.RunSeconds(4);
+        WaitForPlay(10);
+        Assert.Equal(steps - 1, Steps());
+        Assert.Equal((steps - 1).ToString(), HeadText("StepOrTime/Step_Text"));
+        Assert.True(LevelManager.Instance.m_scoreInLevel > 0);
+        Assert.Null(FindLineOnBoard());
+        for (int x = 0; x < 9; x++)
+            for (int y = 0; y < 9; y++)
+                if (M_GamePlay.Instance.FloorPool[x, y].CanMove) Assert.NotNull(M_GamePlay.Instance.ItemPool[x, y]);
+    }
+
+    [Fact]
+    public void SwapWithoutMatch_SwapsBackAndCostsNoStep()
+    {
+        OpenLevel(1);
+        int steps = Steps();
+        var s = FindSwap(false);
+        Assert.NotNull(s);
+        var a = M_GamePlay.Instance.ItemPool[s[0], s[1]];
+        var b = M_GamePlay.Instance.ItemPool[s[2], s[3]];
+        Host.LevelInput.Swap(s[0], s[1], s[2], s[3]);
+        EngineHost.RunSeconds(2);
+        Assert.Equal(steps, Steps());
+        Assert.Same(a, M_GamePlay.Instance.ItemPool[s[0], s[1]]);
+        Assert.Same(b, M_GamePlay.Instance.ItemPool[s[2], s[3]]);
+        Assert.Equal(0, LevelManager.Instance.m_scoreInLevel);
+    }
+
+    [Fact]
+    public void TapTap_SwapsAsADragDoes()
+    {
+        OpenLevel(1);
+        int steps = Steps();
+        var s = FindSwap(true);
+        Host.LevelInput.Tap(s[0], s[1]);
+        Host.LevelInput.Tap(s[2], s[3]);
+        EngineHost.RunSeconds(4);
+        WaitForPlay(10);
+        Assert.Equal(steps - 1, Steps());
+    }
+
+    [Fact]
+    public void OutOfSteps_OffersMovesThenFails()
+    {
+        OpenLevel(1);
+        int hearts = M_GameData.getHeart();
+        // Spend every move on matches, as a player who can't reach the goals.
+        for (int guard = 0; guard < 60 && Steps() > 0; guard++)
+        {
+            var s = FindSwap(true);
+            if (s == null) { EngineHost.RunSeconds(3); continue; }
+            Host.LevelInput.Swap(s[0], s[1], s[2], s[3]);
+            EngineHost.RunSeconds(3);
+            WaitForPlay(10);
+            if (GameObject.Find("PopupCanvas_Victory(Clone)") != null || M_GamePlay.Instance.isPrepareHarvest || M_GamePlay.Instance.isHarvest) return; // won instead
+        }
+        EngineHost.RunSeconds(3);
+        var buy = GameObject.Find("BuyMoves(Clone)");
+        Assert.NotNull(buy);
+        Assert.Equal("80", EngineHost.FindPath("BuyMoves(Clone)/Scaler/Scaler/Background_Level/PlayOn/GoldBar/Text_Count").GetComponent<Text>().text);
+        EngineHost.Click(EngineHost.FindPath("BuyMoves(Clone)/Scaler/Scaler/Button_Close"));
+        EngineHost.RunSeconds(3);
+        Assert.NotNull(GameObject.Find("PopupCanvas_Fail(Clone)"));
+        Assert.True(M_GameData.getHeart() <= hearts);
+    }
+}
