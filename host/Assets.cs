@@ -23,6 +23,14 @@ namespace Host
             return r;
         }
 
+        /// <summary>Blank sprites named prefix + each name, in that order.</summary>
+        public static Sprite[] Named(string prefix, params string[] names)
+        {
+            var r = new Sprite[names.Length];
+            for (int i = 0; i < names.Length; i++) r[i] = Sprite(prefix + names[i]);
+            return r;
+        }
+
         /// <summary>A silent clip with this name (one second long).</summary>
         public static AudioClip Clip(string name)
         {

@@ -9,7 +9,7 @@
 //   wait <seconds>        let the game run (40 frames a second, no real sleeping)
 //   show                  the loaded scene, then every active object holding a Text or TextMesh:
 //                         its path and text (and the board in the level scene)
-//   show <path>           the active objects under that path, with their texts
+//   show <path>           the active objects under that path, with their texts and [sprites]
 //   quit                  stop
 // Paths are object names from a root, '/' separated; "Name[2]" picks the third of same-named
 // siblings (show prints the index where names repeat). Every command is echoed as "> command".
@@ -330,8 +330,8 @@ namespace Host
             if (board != null) output.WriteLine(board);
         }
 
-        /// <summary>The active objects under path, one a line: path, text if any, and "(clear)" for a
-        /// graphic drawn fully transparent or "(off)" for a disabled one.</summary>
+        /// <summary>The active objects under path, one a line: path, text if any, [sprite] of an image,
+        /// and "(clear)" for a graphic drawn fully transparent or "(off)" for a disabled one.</summary>
         static void ShowTree(string path, TextWriter output)
         {
             GameObject go = Resolve(path);
@@ -343,6 +343,10 @@ namespace Host
                 var sb = new StringBuilder("  " + PathOf(g));
                 string text = TextOf(g);
                 if (text != null) sb.Append(" = ").Append(Quote(text));
+                Image img = g.GetComponent<Image>();
+                if (img != null && img.sprite != null) sb.Append(" [").Append(img.sprite.name).Append(']');
+                SpriteRenderer sr = g.GetComponent<SpriteRenderer>();
+                if (sr != null && sr.sprite != null) sb.Append(" [").Append(sr.sprite.name).Append(']');
                 Graphic gr = g.GetComponent<Graphic>();
                 if (gr != null && !gr.enabled) sb.Append(" (off)");
                 else if (gr != null && gr.color.a == 0f) sb.Append(" (clear)");

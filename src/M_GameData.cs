@@ -124,6 +124,11 @@ public static class M_GameData
 		int state = PlayerPrefs.GetInt(M_Functions.LevelState + level, -1);
 		if (state < 0)
 		{
+			// The first level is open from the start; every other level waits for the win before it.
+			if (level == 1)
+			{
+				return isBossLevel(level) ? M_LevelState.BOSS_P : M_LevelState.NORMAL_P;
+			}
 			return isBossLevel(level) ? M_LevelState.BOSS_N : M_LevelState.NORMAL_N;
 		}
 		return (M_LevelState)state;

@@ -25,6 +25,8 @@ public class UIMovement
 
 	public void UI_MoveIn(GameObject target)
 	{
+		// A popup opened hidden (its outer Scaler switched off after Instantiate) shows when its window moves in.
+		target.transform.parent.gameObject.SetActive(true);
 		target.transform.DOScale(0f, MoveTime).SetEase(Ease.OutSine).From();
 	}
 

@@ -65,7 +65,7 @@ public class LevelFeatureTests
         EngineHost.Click(ToolButton(3));
         EngineHost.Frame();
         Host.LevelInput.Tap(2, 4);
-        EngineHost.RunSeconds(0.2f);
+        EngineHost.RunSeconds(2);
         var hits = M_GamePlay.Instance.m_toolDestryItem.Cast<Vector2>().ToList();
         Assert.True(hits.Count > 1);
         Assert.All(hits, v => Assert.Equal(2f, v.x));
@@ -78,7 +78,7 @@ public class LevelFeatureTests
         EngineHost.Click(ToolButton(5));
         EngineHost.Frame();
         Host.LevelInput.Tap(4, 4);
-        EngineHost.RunSeconds(0.2f);
+        EngineHost.RunSeconds(2);
         Assert.True(M_GamePlay.Instance.m_toolDestryItem.Count >= same);
     }
 

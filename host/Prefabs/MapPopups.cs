@@ -130,7 +130,10 @@ namespace Host.Prefabs
                 Rect(body, "Candle2", 400, 0);
                 Label(UI(body, "WoodBoard", 0, -700), "Text_Explain", "Spin the wheel to win a prize!");
                 var tt = root.AddComponent<TurnTableManager>();
-                tt.m_RewardSprites = Assets.Sprites("reward_", 11);
+                var rewards = new Sprite[11];
+                for (int i = 0; i < 10; i++) rewards[i] = Assets.Sprite("reward_" + (M_RewardType)i);
+                rewards[10] = Assets.Sprite("reward_Gold_rare");
+                tt.m_RewardSprites = rewards;
                 tt.m_Shop = shop.transform;
                 tt.m_PopupReward = reward.transform;
                 tt.m_CandleLight = light.transform;
@@ -153,8 +156,8 @@ namespace Host.Prefabs
                 Button(bg, "Open", "Open (video)", 0, -300);
                 Label(bg, "Text_Claimed", "Claimed!", 0, -300);
                 var pp = root.AddComponent<PopupPackInMap>();
-                pp.m_preItems = Assets.Sprites("preitem_", 4);
-                pp.m_tools = Assets.Sprites("tool_", 5);
+                pp.m_preItems = Assets.Named("preitem_", "Bats", "Striped", "FullfillSkill", "LuckyStar");
+                pp.m_tools = Assets.Named("tool_", "Hammer", "ExchangeItems", "FlyBroom", "ResetAllItems", "MagicCap");
                 pp.VideoNotReady = videoNotReady;
             });
         }

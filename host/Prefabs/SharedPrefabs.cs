@@ -191,7 +191,7 @@ namespace Host.Prefabs
                 ItemParkShape.Fill(root);
                 var p = root.AddComponent<GetMorePreItem>();
                 p.Shop = shop;
-                p.m_items = Assets.Sprites("preitem_", 4);
+                p.m_items = Assets.Named("preitem_", "Bats", "Striped", "FullfillSkill", "LuckyStar");
             });
         }
     }
@@ -206,7 +206,7 @@ namespace Host.Prefabs
                 ItemParkShape.Fill(root);
                 var p = root.AddComponent<GetMoreTool>();
                 p.Shop = shop;
-                p.m_items = Assets.Sprites("tool_", 5);
+                p.m_items = Assets.Named("tool_", "Hammer", "FlyBroom", "MagicCap", "ExchangeItems", "ResetAllItems");
             });
         }
 

@@ -26,7 +26,10 @@ namespace Host.Scenes
 
             // ---- shared resources
             var source = new GameObject("MapSource").AddComponent<MapSource>();
-            source.m_collections = Assets.Sprites("collection_", 16);
+            // Goal icons indexed by the level file's CIN type (the Collections values 1..12).
+            var goals = new Sprite[13];
+            for (int i = 0; i < goals.Length; i++) goals[i] = Assets.Sprite("goal_" + (Collections)i);
+            source.m_collections = goals;
             source.m_LoadingCanvas = loading;
             MapSoundsObject();
 

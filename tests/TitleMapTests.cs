@@ -1,0 +1,148 @@
+// Issue 8: the title and map scenes and the way into a level, each job run through the host.
+using System.Linq;
+using Host;
+using Xunit;
+using static HostHarness;
+
+public class TitleMapTests
+{
+    [Fact]
+    public void Launch_ShowsLoggedOutButtons_AndSchedulesNotifications()
+    {
+        string o = Run("show");
+        Assert.Contains("scene: TitleSence", o);
+        Assert.Contains("Canvas/Scaler/FBButton/Text = \"Log in\"", o);
+        Assert.Contains("Canvas/Scaler/GuestButton/Text = \"Guest\"", o);
+        Assert.DoesNotContain("PlayButton", o);
+        Assert.Contains(LocalNotification.Pending, n => n.Id == 4);
+        Assert.Contains(LocalNotification.Pending, n => n.Id == 2);
+    }
+
+    [Fact]
+    public void Guest_LoadsTheMap_WithLevelOneOpen()
+    {
+        string o = Run(Guest, "wait 3", "show");
+        Assert.Contains("scene: MapSence", o);
+        Assert.Contains(Levels + "/Level(Clone)[0]/Level/BoneFollower/Text_Level = \"1\"", o);
+        Assert.DoesNotContain("Text_Level = \"2\"", o);
+    }
+
+    [Fact]
+    public void SignInThenOut_SwapsButtons_WithToasts()
+    {
+        string o = Run("click Canvas/Scaler/FBButton", "wait 0.5", "show", "wait 1",
+            "click Canvas/Scaler/FBLogOutButton", "wait 0.5", "show");
+        string[] parts = o.Split("> click Canvas/Scaler/FBLogOutButton");
+        Assert.Contains("Toast(Clone)/Scaler/Text = \"Login successed!\"", parts[0]);
+        Assert.Contains("Canvas/Scaler/PlayButton/Text", parts[0]);
+        Assert.Contains("Toast(Clone)/Scaler/Text = \"Logout successed!\"", parts[1]);
+        Assert.Contains("Canvas/Scaler/FBButton/Text", parts[1]);
+        Assert.Equal("", M_GameData.GetFBID());
+    }
+
+    [Fact]
+    public void EscapeOnTitle_Quits()
+    {
+        string o = Run("key Escape");
+        Assert.Contains("(the game quit)", o);
+        Assert.Contains("appExit()", AndroidDevice.Calls);
+    }
+
+    [Fact]
+    public void Map_ShowsReachedLevels_Stars_AndThePlayerMarker()
+    {
+        string o = Run(() => { Progress(3); M_GameData.setLevelStar(1, 3); M_GameData.setLevelStar(2, 1); },
+            Guest, "wait 3", "show " + Levels);
+        Assert.Contains("Level(Clone)[2]/Level/BoneFollower/Text_Level = \"3\"", o);
+        Assert.DoesNotContain("Text_Level = \"4\"", o);
+        Assert.Contains("Level(Clone)[0]/Level/Star3/StarImg", o);
+        Assert.Contains("Level(Clone)[1]/Level/Star1/StarImg", o);
+        Assert.DoesNotContain("Level(Clone)[1]/Level/Star2", o);
+        Assert.Contains("Level(Clone)[2]/Step", o);
+    }
+
+    [Fact]
+    public void TapOpenLevel_ShowsItsGoals()
+    {
+        string o = Run(() => Progress(3), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1", "show");
+        Assert.Contains(Popup + "/LevelInfo/Text_Level = \"Level 2\"", o);
+        Assert.Contains(Popup + "/Goals/Goal1/Text_Count = \"12\"", o);
+        Assert.Contains(Popup + "/Goals/Goal2/Text_Count = \"12\"", o);
+        Assert.DoesNotContain("Goal3/Text_Count", o);
+    }
+
+    [Fact]
+    public void Boosters_BuyWithGold_ThenToggle()
+    {
+        string slot = "click " + Popup + "/PreItems/PreItems1";
+        string o = Run(() => Progress(7), Guest, "wait 3", "click " + Levels + "/Level(Clone)[6]", "wait 1",
+            slot, "wait 1", "show", "click GetMorePreItem(Clone)/Scaler/Scaler/Background_Level/Buy", "wait 1",
+            slot, "show " + Popup + "/PreItems/PreItems1");
+        Assert.Contains("GetMorePreItem(Clone)/Scaler/Scaler/Background_Level/Item/Text = \"Bats\"", o);
+        Assert.Contains("PreItems1/Bottom/Text = \"3\"", o);
+        Assert.Contains("PreItems1/Active", o);
+        Assert.Equal(350, M_GameData.GetPlayerGold());
+        Assert.True(M_GameData.m_PreItemUse[0]);
+    }
+
+    [Fact]
+    public void Boosters_ShortOfGold_OpenTheShop()
+    {
+        string o = Run(() => { Progress(7); M_GameData.AddPlayerGold(100 - M_GameData.GetPlayerGold()); },
+            Guest, "wait 3", "click " + Levels + "/Level(Clone)[6]", "wait 1", "click " + Popup + "/PreItems/PreItems1", "wait 1",
+            "click GetMorePreItem(Clone)/Scaler/Scaler/Background_Level/Buy", "wait 1", "show");
+        Assert.Contains("Shop(Clone)/Scaler/Scaler/Panel_Gold/Gold_100/Text", o);
+        Assert.Equal(0, M_GameData.GetPreItem(1));
+    }
+
+    [Fact]
+    public void Play_WithAHeart_LoadsTheLevel()
+    {
+        string o = Run(() => Progress(2), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1",
+            "click " + Popup + "/Play", "wait 3", "show");
+        Assert.Contains("scene: LevelSence", o);
+        Assert.Equal(2, M_GameData.getMapLevel());
+    }
+
+    [Fact]
+    public void Play_WithNoHeart_OpensTheHeartsPopup()
+    {
+        string o = Run(() => Progress(2), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1");
+        M_GameData.setHeart(0);
+        var output = new System.IO.StringWriter();
+        Program.Execute("click " + Popup + "/Play", output);
+        Program.Execute("wait 1", output);
+        Program.Execute("show", output);
+        o = output.ToString();
+        Assert.Contains("scene: MapSence", o);
+        Assert.Contains("GetMore(Clone)/Scaler/Scaler/Background_Level/RefillLives/GoldBar/Text_Count = \"200\"", o);
+    }
+
+    [Fact]
+    public void NextMap_UnlocksThenChanges_AndExMapGoesBack()
+    {
+        string next = "click Maps/Scaler/Panel/MapChild/map_Level/NextMapButton";
+        string o = Run(() => Progress(11), Guest, "wait 3", next, "wait 3", "show", next, "wait 5", "show",
+            "click Maps/Scaler/Panel/MapChild/map_Level/ExMap", "wait 4", "show");
+        string[] shows = o.Split("> show").Skip(1).ToArray();
+        Assert.Contains("GuideInMap(Clone)/Canvas_Active/Scaler_NO/HeroUI/GuideText/Text = \"Let's start new adventure\"", shows[0]);
+        Assert.Contains(Levels + "/Level(Clone)[0]/Level/BoneFollower/Text_Level = \"11\"", shows[1]);
+        Assert.Contains(Levels + "/Level(Clone)[9]/Level/BoneFollower/Text_Level = \"10\"", shows[2]);
+        Assert.Equal(0, M_GameData.getMapIndex());
+        Assert.Equal(2, M_GameData.GetLockMap());
+    }
+
+    [Fact]
+    public void Menu_MusicAndSoundKeptInTheSave_QuitGoesToTitle()
+    {
+        string folder = NewDataFolder();
+        string o = Run(folder, (System.Action)null, Guest, "wait 3", "click Meun/Menu", "click Meun/Buttons/Music", "click Meun/Buttons/Audio",
+            "show Meun/Buttons", "click Meun/Buttons/Quit", "wait 1", "show");
+        Assert.Contains("Meun/Buttons/Music (clear)", o);
+        Assert.Contains("Meun/Buttons/Audio (clear)", o);
+        Assert.Contains("scene: TitleSence", o.Split("> click Meun/Buttons/Quit")[1]);
+        Program.Boot(folder);
+        Assert.False(M_GameData.getIsMusicOpen());
+        Assert.False(M_GameData.getIsAudioOpen());
+    }
+}
