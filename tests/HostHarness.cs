@@ -10,6 +10,8 @@ public static class HostHarness
     public const string Levels = "Maps/Scaler/Panel/MapChild/map_Level/Levels";
     public const string Popup = "PopupCanvas(Clone)/Scaler/Scaler/Background_Level";
 
+    public const int Seed = 7;
+
     public static string NewDataFolder()
     {
         return Path.Combine(Path.GetTempPath(), "match3-host-tests", Guid.NewGuid().ToString("N"));
@@ -18,7 +20,7 @@ public static class HostHarness
     /// <summary>Boots on a new folder and runs the commands; returns everything printed.</summary>
     public static string Run(params string[] commands)
     {
-        return Program.Run(NewDataFolder(), commands);
+        return Run(null, null, commands);
     }
 
     /// <summary>Boots on folder (a new one if null), runs setup, then the commands; returns what they printed.</summary>
@@ -26,6 +28,7 @@ public static class HostHarness
     {
         var output = new StringWriter();
         Program.Boot(folder ?? NewDataFolder());
+        UnityEngine.Random.InitState(Seed); // the same boards on every run
         if (setup != null) setup();
         foreach (string c in commands) Program.Execute(c, output);
         return output.ToString();

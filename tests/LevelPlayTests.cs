@@ -19,6 +19,7 @@ public class LevelPlayTests
         var dir = Path.Combine(Path.GetTempPath(), "lvl_" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         EngineHost.Reset(dir);
+        UnityEngine.Random.InitState(HostHarness.Seed);
         EngineHost.RegisterScene("TitleSence", () => { });
         EngineHost.RegisterScene("MapSence", () => { });
         EngineHost.RegisterScene("LevelSence", Host.Scenes.LevelScene.Build);
