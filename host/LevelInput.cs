@@ -65,10 +65,15 @@ namespace Host
             if (down != null) EngineHost.MouseUp(down);
             EngineHost.Frame();
         }
-            /// <summary>What a player sees on the board, top row first: the colour letter of each piece
-        /// (B G O R V Y, W bless) followed by its kind (' ' plain, '-' row stripe, '|' column stripe,
-        /// '+' cross, '#' bat, '*' five), or St stone, Bk book, Gf gift, Bx bomb box, Sp special,
-        /// Dr dragon; ".." an empty cell, "  " no cell.</summary>
+
+        /// <summary>What a player sees on the board, top row first: the colour letter of each piece
+        /// (B G O R V Y, W bless) followed by its kind (' ' plain, '!' plain and hinted, '-' row
+        /// stripe, '|' column stripe, '+' cross, '#' bat, '*' five), or St stone, Bk book, Gf gift,
+        /// Bx bomb box, M0..M3 magic bottle (how full), Bp..Yp a gift's potion, Sp other special
+        /// (pumpkin), D1..D3 dragon egg stage, Sc scorched piece; ".." an empty cell, "  " no cell.
+        /// When the level has floor obstacles, a second grid shows the floor under each cell: i1..i4
+        /// ice layers, l1..l3 rope lock layers, s1..s3 stone layers, k1..k3 book layers, gf gift, gr
+        /// magic grass, sc scorched earth, bs boss, -- a cell without pieces, .. plain floor.</summary>
         public static string Board()
         {
             var gp = M_GamePlay.Instance;
@@ -91,7 +96,40 @@ namespace Host
             }
             sb.Append("    ");
             for (int x = 0; x < 9; x++) sb.Append(x).Append("  ");
+            bool floors = false;
+            foreach (var f in gp.FloorPool)
+                if (f != null && (int)f.SquareState > 1) floors = true;
+            if (!floors) return sb.ToString();
+            sb.Append("\n  floor:\n");
+            for (int y = 8; y >= 0; y--)
+            {
+                sb.Append("  f" + y + " ");
+                for (int x = 0; x < 9; x++) sb.Append(FloorCode(gp.FloorPool[x, y])).Append(' ');
+                sb.Append('\n');
+            }
+            sb.Append("     ");
+            for (int x = 0; x < 9; x++) sb.Append(x).Append("  ");
             return sb.ToString();
+        }
+
+        static string FloorCode(SquareManager f)
+        {
+            if (f == null) return "  ";
+            int s = (int)f.SquareState;
+            if (f.isBossPosition || s == (int)M_SquareState.Boss || s == (int)M_SquareState.BossBlock) return "bs";
+            if (s == 0) return "  ";
+            if (s == 1) return "..";
+            if (s >= 2 && s <= 4) return "s" + (s - 1);
+            if (s >= 5 && s <= 8) return "i" + (s - 4);
+            if (s >= 16 && s <= 18) return "l" + (s - 15);
+            if (s >= 22 && s <= 24) return "k" + (s - 21);
+            switch ((M_SquareState)s)
+            {
+                case M_SquareState.SantaGift: return "gf";
+                case M_SquareState.MagicGrass: return "gr";
+                case M_SquareState.ScorchedPlace: return "sc";
+            }
+            return s == 14 ? "--" : s.ToString("00");
         }
 
         static string Code(ItemManager im)
@@ -101,7 +139,7 @@ namespace Host
             char c = (int)im.m_Color >= 1 && (int)im.m_Color <= 7 ? colours[(int)im.m_Color] : '?';
             switch (im.ItemType)
             {
-                case M_ItemType.Normal: return c + " ";
+                case M_ItemType.Normal: return im.m_Color == M_ItemColor.Color_specail_Scoreched ? "Sc" : c + (Hinted(im) ? "!" : " ");
                 case M_ItemType.FourMarch_Row: return c + "-";
                 case M_ItemType.FourMarch_Column: return c + "|";
                 case M_ItemType.CrossMarch: return c + "+";
@@ -111,9 +149,32 @@ namespace Host
                 case M_ItemType.Book: return "Bk";
                 case M_ItemType.SantaGift: return "Gf";
                 case M_ItemType.BombBox: return "Bx";
-                case M_ItemType.Dragon: return "Dr";
-                default: return "Sp";
+                case M_ItemType.Dragon: return "D" + ((int)im.m_Color - (int)M_ItemColor.Color_Dragon1 + 1);
+                default: return im.name.StartsWith("MagicBottle") ? "M" + BottleFill(im) : c != '?' ? c + "p" : "Sp";
             }
+        }
+
+        /// <summary>The piece plays its hint animation.</summary>
+        static bool Hinted(ItemManager im)
+        {
+            var item = im.transform.FindChild("Item");
+            var anim = item == null ? null : item.GetComponent<Animation>();
+            return anim != null && (anim.IsPlaying("HintStart") || anim.IsPlaying("HintLoop"));
+        }
+
+        /// <summary>How full a magic bottle looks (0..3): the stage of the newest animation it plays.</summary>
+        static int BottleFill(ItemManager im)
+        {
+            var skel = im.transform.FindChild("Item").GetComponent<SkeletonAnimation>();
+            string anim = "";
+            for (int t = 0; t < 64; t++)
+            {
+                var e = skel.state.GetCurrent(t);
+                if (e != null) anim = e.ToString();
+            }
+            if (anim.StartsWith("pingzi_XH_lv3")) return anim.EndsWith("_TZ") ? 3 : 2;
+            if (anim.StartsWith("pingzi_XH_lv2")) return anim.EndsWith("_TZ") ? 2 : 1;
+            return anim.EndsWith("_TZ") ? 1 : 0;
         }
     }
 }

@@ -3611,7 +3611,6 @@ public class M_GamePlay : MonoBehaviour
         {
             ArrayList cleanPair = (ArrayList)m_cleanItems[a];
             StartCoroutine(_DoAClean(cleanPair));
-            StartCoroutine(WaitClean());
             Vector2 pos = (Vector2)cleanPair[0];
             ArrayList checkPair = new ArrayList();
             if (ItemPool[Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y)] != null)

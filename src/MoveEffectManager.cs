@@ -1734,7 +1734,6 @@ public class MoveEffectManager : MonoBehaviour
                         }
                         else
                         {
-                            m_gamePlay.explosionCount--;
                             m_ItemTransform.DOMove(new Vector3(m_position.x, (m_position.y + Y0 + 10), m_ItemTransform.position.z), time * 0.5f).SetEase(Ease.OutSine);
                             m_ItemTransform.DOScale(1.5f, time * 0.5f).SetEase(Ease.OutSine);
                             yield return new WaitForSeconds(time * 0.5f);

@@ -65,22 +65,38 @@ public class LevelManagerTests
     }
 
     [Fact]
-    public void OutOfSteps_RevivePaidWithGoldGivesFiveMoves()
+    public void Revives_CostDoublingGoldUpToFiveTimes_ThenTheFailPopupSpendsTheHeart()
     {
         LevelPlayTests.OpenLevel(4);
         var lm = LevelManager.Instance;
+        int hearts = M_GameData.getHeart();
+        var s = LevelPlayTests.FindSwap(true);
+        Host.LevelInput.Swap(s[0], s[1], s[2], s[3]); // the attempt is begun
+        EngineHost.RunSeconds(4);
+        M_GameData.AddPlayerGold(80 * 31 - M_GameData.GetPlayerGold());
+        for (int revive = 0; revive < M_Functions.MaxReviveTime; revive++)
+        {
+            while (lm.getSteps() > 0)
+                lm.moveOnce();
+            EngineHost.RunSeconds(2);
+            Assert.True(lm.isGameOver);
+            int price = 80 << revive;
+            Assert.Equal(price.ToString(), EngineHost.FindPath("BuyMoves(Clone)/Scaler/Scaler/Background_Level/PlayOn/GoldBar/Text_Count").GetComponent<Text>().text);
+            int gold = M_GameData.GetPlayerGold();
+            EngineHost.Click(EngineHost.FindPath("BuyMoves(Clone)/Scaler/Scaler/Background_Level/PlayOn"));
+            EngineHost.RunSeconds(1);
+            Assert.Equal(gold - price, M_GameData.GetPlayerGold());
+            Assert.Equal(5, lm.getSteps());
+            Assert.Equal("5", LevelPlayTests.HeadText("StepOrTime/Step_Text"));
+            Assert.Equal(M_GameState.playing, M_GamePlay.Instance.m_gameState);
+            Assert.Equal(hearts, M_GameData.getHeart());
+        }
+        Assert.Equal(0, M_GameData.GetPlayerGold());
         while (lm.getSteps() > 0)
             lm.moveOnce();
         EngineHost.RunSeconds(2);
-        Assert.True(lm.isGameOver);
-        Assert.NotNull(GameObject.Find("BuyMoves(Clone)"));
-        M_GameData.AddPlayerGold(80 - M_GameData.GetPlayerGold());
-        EngineHost.Click(EngineHost.FindPath("BuyMoves(Clone)/Scaler/Scaler/Background_Level/PlayOn"));
-        EngineHost.RunSeconds(1);
-        Assert.False(lm.isGameOver);
-        Assert.Equal(1, lm.ReviveTime);
-        Assert.Equal(5, lm.getSteps());
-        Assert.Equal("5", LevelPlayTests.HeadText("StepOrTime/Step_Text"));
-        Assert.Equal(M_GameState.playing, M_GamePlay.Instance.m_gameState);
+        Assert.Null(GameObject.Find("BuyMoves(Clone)"));
+        Assert.NotNull(GameObject.Find("PopupCanvas_Fail(Clone)"));
+        Assert.Equal(hearts - 1, M_GameData.getHeart());
     }
 }

@@ -97,6 +97,11 @@ public class LevelPlayTests
         Assert.True(Steps() > 0);
         Assert.Contains("/", HeadText("Condition1/NeedCount"));
         Assert.StartsWith("Score:", HeadText("Score/Score_Text"));
+        // A level with obstacles shows them in `show`: books on the board and their layers under it.
+        OpenLevel(12);
+        string board = Host.LevelInput.Board();
+        Assert.Contains("Bk", board);
+        Assert.Contains("  f5 .. .. .. k2 .. k2", board);
     }
 
     static int[] FindLineOnBoard()
@@ -154,30 +159,5 @@ public class LevelPlayTests
         EngineHost.RunSeconds(4);
         WaitForPlay(10);
         Assert.Equal(steps - 1, Steps());
-    }
-
-    [Fact]
-    public void OutOfSteps_OffersMovesThenFails()
-    {
-        OpenLevel(1);
-        int hearts = M_GameData.getHeart();
-        // Spend every move on matches, as a player who can't reach the goals.
-        for (int guard = 0; guard < 60 && Steps() > 0; guard++)
-        {
-            var s = FindSwap(true);
-            if (s == null) { EngineHost.RunSeconds(3); continue; }
-            Host.LevelInput.Swap(s[0], s[1], s[2], s[3]);
-            EngineHost.RunSeconds(3);
-            WaitForPlay(10);
-            if (GameObject.Find("PopupCanvas_Victory(Clone)") != null || M_GamePlay.Instance.isPrepareHarvest || M_GamePlay.Instance.isHarvest) return; // won instead
-        }
-        EngineHost.RunSeconds(3);
-        var buy = GameObject.Find("BuyMoves(Clone)");
-        Assert.NotNull(buy);
-        Assert.Equal("80", EngineHost.FindPath("BuyMoves(Clone)/Scaler/Scaler/Background_Level/PlayOn/GoldBar/Text_Count").GetComponent<Text>().text);
-        EngineHost.Click(EngineHost.FindPath("BuyMoves(Clone)/Scaler/Scaler/Button_Close"));
-        EngineHost.RunSeconds(3);
-        Assert.NotNull(GameObject.Find("PopupCanvas_Fail(Clone)"));
-        Assert.True(M_GameData.getHeart() <= hearts);
     }
 }

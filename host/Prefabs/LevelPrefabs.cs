@@ -285,6 +285,9 @@ namespace Host.Prefabs
         {
             var root = Prefab("ClickedSquare");
             SpriteR(root, "clicked_square");
+            // The selection square pulses on its own clip (MoveEffectManager.PunchEffect loops it).
+            var anim = Clips(root, new KeyValuePair<string, float>("ClickedSquare", 0.6f));
+            anim.clip = anim.GetClip("ClickedSquare");
             return root;
         }
 

@@ -170,14 +170,22 @@ namespace Host.Scenes
             fps.gameObject.SetActive(false);
             var tools = Child(root, "Tools");
             var toolPark = GetMoreToolPrefab.Build();
+            // MeunManager.CheckTools gives the slots their tools by how many are unlocked (with one,
+            // Tool5 holds the hammer), so every slot's skeleton has the loops of all five tools.
             string[] prefixes = { "chuizi", "shou", "shaoba", "jingzi", "maozi" };
+            var toolAnims = new System.Collections.Generic.List<SkelAnim>();
+            foreach (var p in prefixes)
+            {
+                toolAnims.Add(A(p + "_lan_JS", 0.8f));
+                toolAnims.Add(A(p + "_huang_XZ_XH", 1f));
+                toolAnims.Add(A(p + "_huang_XH", 1f));
+                toolAnims.Add(A(p + "_lan_XH", 1f));
+            }
             for (int i = 0; i < 5; i++)
             {
                 var t = Child(tools, "Tool" + (i + 1), -400 + 200 * i, -1100);
                 t.tag = "ToolButton";
-                var p = prefixes[i];
-                Skel(t, "Tool" + (i + 1), p + "_huang_XH", true,
-                    A(p + "_lan_JS", 0.8f), A(p + "_huang_XZ_XH", 1f), A(p + "_huang_XH", 1f), A(p + "_lan_XH", 1f));
+                Skel(t, "Tool" + (i + 1), prefixes[i] + "_huang_XH", true, toolAnims.ToArray());
                 UI(t, "Button");
                 var bf = Child(t, "BoneFollower");
                 Label(bf, "Text_Count", "0");
@@ -185,7 +193,23 @@ namespace Host.Scenes
                 t.AddComponent<ToolManager>().m_ItemPark = toolPark;
             }
             var mm = root.AddComponent<MeunManager>();
-            mm.ExitLevelCanvas = LevelPopups.ExitLevel();
+            mm.ExitLevelCanvas = ExitLevel();
+        }
+
+        /// <summary>MeunManager.ExitLevelCanvas: the exit popup (ExitLevelManager) with its close and
+        /// exit buttons and their labels.</summary>
+        static GameObject ExitLevel()
+        {
+            var root = Canvas("ExitLevelCanvas", true);
+            var scaler = UI(root, "Scaler");
+            UI(scaler, "Curtain");
+            var inner = UI(scaler, "Scaler");
+            Label(UI(inner, "Button_Close", 400, 600), "Text", "X");
+            var bg = UI(inner, "Background_Level");
+            Label(bg, "Text", "Leave this level?", 0, 200);
+            Label(UI(bg, "Exit", 0, -300), "Text", "Exit");
+            root.AddComponent<ExitLevelManager>();
+            return root;
         }
     }
 }
