@@ -465,6 +465,10 @@ public class LevelManager : MonoBehaviour {
 
 	public void moveOnce()
 	{
+		// Two harvest rounds can overlap (a bat landing restarts the check) and both test for a
+		// step left before their wait; no step is spent below zero.
+		if(m_steps<=0)
+			return;
 		m_steps--;
 		if(m_UIHeadManager!=null)
 			m_UIHeadManager.changeStep(m_steps);

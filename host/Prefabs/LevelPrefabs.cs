@@ -217,12 +217,12 @@ namespace Host.Prefabs
             return book;
         }
 
-        /// <summary>m_Blocks[3]: Santa gift; its last stage raises "CX_yuanjian".</summary>
+        /// <summary>m_Blocks[3]: Santa gift; its opening (played once at the start of the turn after the third hit) raises "CX_yuanjian".</summary>
         public static GameObject SantaGift()
         {
             return StoneLike("SantaGift", M_ItemType.SantaGift, "hezi_3_XH", true,
                 A("hezi_3_XH", 1f), A("hezi_3_TC", 0.5f), A("hezi_2_XH", 1f), A("hezi_2_TC", 0.5f),
-                A("hezi_1_XH", 1f), A("hezi_1_TC", 0.5f), A("hezi_1_JH_XH", 1f).Ev("CX_yuanjian", 0.5f));
+                A("hezi_1_XH", 1f), A("hezi_1_TC", 0.5f).Ev("CX_yuanjian", 0.25f), A("hezi_1_JH_XH", 1f));
         }
 
         /// <summary>m_Blocks[4]: bomb box with Power/Text; count-down raises "shuzi", the blast "UI".</summary>
