@@ -73,22 +73,6 @@ public class LevelBoardTests
         return c >= 1 && c <= 7 || c >= 13 && c <= 15 ? c : 0;
     }
 
-    static List<int[]> Lines(Func<int, int, int> c, int x, int y)
-    {
-        var r = new List<int[]>();
-        int k = c(x, y);
-        if (k <= 0) return r;
-        var h = new List<int[]> { new[] { x, y } };
-        var v = new List<int[]> { new[] { x, y } };
-        for (int i = x - 1; i >= 0 && c(i, y) == k; i--) h.Add(new[] { i, y });
-        for (int i = x + 1; i < 9 && c(i, y) == k; i++) h.Add(new[] { i, y });
-        for (int j = y - 1; j >= 0 && c(x, j) == k; j--) v.Add(new[] { x, j });
-        for (int j = y + 1; j < 9 && c(x, j) == k; j++) v.Add(new[] { x, j });
-        if (h.Count >= 3) r.AddRange(h);
-        if (v.Count >= 3) r.AddRange(v);
-        return r;
-    }
-
     /// <summary>A swap of two movable pieces whose lines take in a cell where hit(x,y) holds, or
     /// (next) a cell beside one; null if none.</summary>
     static int[] SwapHitting(Func<int, int, bool> hit, bool next = false)
@@ -101,7 +85,7 @@ public class LevelBoardTests
                     int x2 = x + d[0], y2 = y + d[1];
                     if (x2 > 8 || y2 > 8 || LineColour(x, y) == 0 || LineColour(x2, y2) == 0 || !Game.FloorPool[x, y].CanMove || !Game.FloorPool[x2, y2].CanMove) continue;
                     Func<int, int, int> c = (i, j) => i == x && j == y ? LineColour(x2, y2) : i == x2 && j == y2 ? LineColour(x, y) : LineColour(i, j);
-                    if (Lines(c, x, y).Concat(Lines(c, x2, y2)).Any(p => target(p[0], p[1]))) return new[] { x, y, x2, y2 };
+                    if (LevelPlayTests.Lines(c, x, y).Concat(LevelPlayTests.Lines(c, x2, y2)).Any(p => target(p[0], p[1]))) return new[] { x, y, x2, y2 };
                 }
         return null;
     }

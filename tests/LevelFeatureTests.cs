@@ -58,7 +58,7 @@ public class LevelFeatureTests
                     int x2 = x + d[0], y2 = y + d[1];
                     if (x2 > 8 || y2 > 8 || c0(x, y) < 0 || c0(x2, y2) < 0) continue;
                     var c = After(new[] { x, y, x2, y2 });
-                    var cells = Line(c, x, y).Concat(Line(c, x2, y2)).ToList();
+                    var cells = LevelPlayTests.Lines(c, x, y).Concat(LevelPlayTests.Lines(c, x2, y2)).ToList();
                     if (cells.Count == 0) continue;
                     int s = score(cells, c);
                     if (s > bestScore) { bestScore = s; best = new[] { x, y, x2, y2 }; }
@@ -71,21 +71,6 @@ public class LevelFeatureTests
     {
         Func<int, int, int> c0 = LevelPlayTests.ColourAt;
         return (i, j) => i == s[0] && j == s[1] ? c0(s[2], s[3]) : i == s[2] && j == s[3] ? c0(s[0], s[1]) : c0(i, j);
-    }
-
-    static List<int[]> Line(Func<int, int, int> c, int x, int y)
-    {
-        int k = c(x, y);
-        var h = new List<int[]> { new[] { x, y } };
-        var v = new List<int[]> { new[] { x, y } };
-        for (int i = x - 1; i >= 0 && c(i, y) == k; i--) h.Add(new[] { i, y });
-        for (int i = x + 1; i < 9 && c(i, y) == k; i++) h.Add(new[] { i, y });
-        for (int j = y - 1; j >= 0 && c(x, j) == k; j--) v.Add(new[] { x, j });
-        for (int j = y + 1; j < 9 && c(x, j) == k; j++) v.Add(new[] { x, j });
-        var r = new List<int[]>();
-        if (h.Count >= 3) r.AddRange(h);
-        if (v.Count >= 3) r.AddRange(v);
-        return r;
     }
 
     static void SwapAndSettle(int[] s)
@@ -162,7 +147,7 @@ public class LevelFeatureTests
                 int a = LevelPlayTests.ColourAt(x, y), b = LevelPlayTests.ColourAt(x + 1, y);
                 if (a < 0 || b < 0 || a == b) continue;
                 Func<int, int, int> c = (i, j) => i == x && j == y ? b : i == x + 1 && j == y ? a : AnyColour(i, j);
-                if (Line(c, x, y).Count == 0 && Line(c, x + 1, y).Count == 0) pair = new[] { x, y };
+                if (LevelPlayTests.Lines(c, x, y).Count == 0 && LevelPlayTests.Lines(c, x + 1, y).Count == 0) pair = new[] { x, y };
             }
         Assert.NotNull(pair);
         var p1 = Piece(pair[0], pair[1]);
@@ -241,7 +226,7 @@ public class LevelFeatureTests
     static List<int[]> LineAfter(int[] s)
     {
         var c = After(s);
-        return Line(c, s[0], s[1]).Concat(Line(c, s[2], s[3])).ToList();
+        return LevelPlayTests.Lines(c, s[0], s[1]).Concat(LevelPlayTests.Lines(c, s[2], s[3])).ToList();
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -56,17 +57,21 @@ public class LevelPlayTests
         return (int)im.m_Color;
     }
 
-    /// <summary>Whether the cell (x,y) would be in a line of three after the colours in c are read.</summary>
-    static bool InLine(Func<int, int, int> c, int x, int y)
+    /// <summary>The cells of the lines of three or more through (x,y) when the colours are read from c.</summary>
+    internal static List<int[]> Lines(Func<int, int, int> c, int x, int y)
     {
+        var r = new List<int[]>();
         int k = c(x, y);
-        if (k <= 0) return false;
-        int h = 1, v = 1;
-        for (int i = x - 1; i >= 0 && c(i, y) == k; i--) h++;
-        for (int i = x + 1; i < 9 && c(i, y) == k; i++) h++;
-        for (int j = y - 1; j >= 0 && c(x, j) == k; j--) v++;
-        for (int j = y + 1; j < 9 && c(x, j) == k; j++) v++;
-        return h >= 3 || v >= 3;
+        if (k <= 0) return r;
+        var h = new List<int[]> { new[] { x, y } };
+        var v = new List<int[]> { new[] { x, y } };
+        for (int i = x - 1; i >= 0 && c(i, y) == k; i--) h.Add(new[] { i, y });
+        for (int i = x + 1; i < 9 && c(i, y) == k; i++) h.Add(new[] { i, y });
+        for (int j = y - 1; j >= 0 && c(x, j) == k; j--) v.Add(new[] { x, j });
+        for (int j = y + 1; j < 9 && c(x, j) == k; j++) v.Add(new[] { x, j });
+        if (h.Count >= 3) r.AddRange(h);
+        if (v.Count >= 3) r.AddRange(v);
+        return r;
     }
 
     /// <summary>A neighbouring pair of plain pieces whose exchange makes (or, with want=false,
@@ -81,7 +86,7 @@ public class LevelPlayTests
                     if (x2 > 8 || y2 > 8 || ColourAt(x, y) < 0 || ColourAt(x2, y2) < 0) continue;
                     Func<int, int, int> c = (i, j) =>
                         i == x && j == y ? ColourAt(x2, y2) : i == x2 && j == y2 ? ColourAt(x, y) : ColourAt(i, j);
-                    bool makes = InLine(c, x, y) || InLine(c, x2, y2);
+                    bool makes = Lines(c, x, y).Count > 0 || Lines(c, x2, y2).Count > 0;
                     if (makes == want) return new[] { x, y, x2, y2 };
                 }
         return null;
@@ -108,7 +113,7 @@ public class LevelPlayTests
     {
         for (int y = 0; y < 9; y++)
             for (int x = 0; x < 9; x++)
-                if (InLine(ColourAt, x, y)) return new[] { x, y };
+                if (Lines(ColourAt, x, y).Count > 0) return new[] { x, y };
         return null;
     }
 

@@ -2,7 +2,6 @@
 // scene or prefab is authored (objects, components, colliders, clips, skeleton placeholders).
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Host.Prefabs
 {
@@ -26,52 +25,6 @@ namespace Host.Prefabs
             return EngineHost.NewPrefab(name);
         }
 
-        /// <summary>A child object under parent (a prefab child is itself part of the asset).</summary>
-        public static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        public static GameObject Child(GameObject parent, string name, float x, float y)
-        {
-            var go = Child(parent, name);
-            go.transform.localPosition = new Vector3(x, y, 0);
-            return go;
-        }
-
-        /// <summary>A UI child with a RectTransform and an Image (raycast target).</summary>
-        public static GameObject UI(GameObject parent, string name, float x = 0, float y = 0)
-        {
-            var go = Child(parent, name);
-            if (go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
-            go.transform.localPosition = new Vector3(x, y, 0);
-            go.AddComponent<Image>();
-            return go;
-        }
-
-        /// <summary>A UI child carrying a Text.</summary>
-        public static Text Label(GameObject parent, string name, string text, float x = 0, float y = 0)
-        {
-            var go = Child(parent, name);
-            if (go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
-            go.transform.localPosition = new Vector3(x, y, 0);
-            var t = go.AddComponent<Text>();
-            t.text = text;
-            return t;
-        }
-
-        /// <summary>A world-space TextMesh child (with its MeshRenderer).</summary>
-        public static TextMesh Mesh(GameObject parent, string name, string text)
-        {
-            var go = Child(parent, name);
-            go.AddComponent<MeshRenderer>();
-            var t = go.AddComponent<TextMesh>();
-            t.text = text;
-            return t;
-        }
-
         /// <summary>A popup canvas root: Canvas on the root, the usual Scaler/Scaler shape below.</summary>
         public static GameObject Canvas(string name, bool prefab)
         {
@@ -79,14 +32,6 @@ namespace Host.Prefabs
             if (root.GetComponent<RectTransform>() == null) root.AddComponent<RectTransform>();
             root.AddComponent<Canvas>();
             return root;
-        }
-
-        public static BoxCollider Box(GameObject go, float w, float h)
-        {
-            var c = go.AddComponent<BoxCollider>();
-            c.center = Vector3.zero;
-            c.size = new Vector3(w, h, 10);
-            return c;
         }
 
         /// <summary>A legacy Animation with named clips of the given lengths (seconds).</summary>
@@ -126,15 +71,7 @@ namespace Host.Prefabs
 
         public static SkeletonAnimation Skel(GameObject go, string dataName, string[] skins, string startAnim, bool loop, params SkelAnim[] anims)
         {
-            if (go.GetComponent<MeshRenderer>() == null) go.AddComponent<MeshRenderer>();
-            var sa = go.AddComponent<SkeletonAnimation>();
-            sa.skeletonDataAsset = SkelData(dataName, skins, anims);
-            if (startAnim != null)
-            {
-                sa.AnimationName = startAnim;
-                sa.loop = loop;
-            }
-            return sa;
+            return Kit.Skel(go, SkelData(dataName, skins, anims), startAnim, loop);
         }
 
         public static SkeletonDataAsset SkelData(string dataName, string[] skins, params SkelAnim[] anims)
@@ -144,52 +81,11 @@ namespace Host.Prefabs
             foreach (var a in anims)
             {
                 if (!seen.Add(a.Name)) continue;
-                list.Add(SpineBridge.MakeAnimation(a));
+                var evs = new List<object>();
+                foreach (var e in a.Events) { evs.Add(e.Key); evs.Add(e.Value); }
+                list.Add(Assets.Anim(a.Name, a.Duration, evs.ToArray()));
             }
-            return SpineBridge.MakeData(dataName, skins, list);
-        }
-
-        public static Sprite Sprite(string name)
-        {
-            return SpriteBridge.Make(name);
-        }
-
-        public static Sprite[] Sprites(string prefix, int n)
-        {
-            var r = new Sprite[n];
-            for (int i = 0; i < n; i++) r[i] = Sprite(prefix + i);
-            return r;
-        }
-
-        public static SpriteRenderer SpriteR(GameObject go, string sprite)
-        {
-            var r = go.AddComponent<SpriteRenderer>();
-            r.sprite = Sprite(sprite);
-            return r;
-        }
-    }
-
-    /// <summary>Makes the skeleton placeholders from the Spine stand-in's host-side constructors.</summary>
-    static class SpineBridge
-    {
-        public static Spine.Animation MakeAnimation(SkelAnim a)
-        {
-            var evs = new List<Spine.Event>();
-            foreach (var e in a.Events) evs.Add(new Spine.Event(e.Key, e.Value));
-            return new Spine.Animation(a.Name, a.Duration, evs.ToArray());
-        }
-
-        public static SkeletonDataAsset MakeData(string name, string[] skins, List<Spine.Animation> anims)
-        {
-            return SkeletonDataAsset.Create(name, skins, anims.ToArray());
-        }
-    }
-
-    static class SpriteBridge
-    {
-        public static Sprite Make(string name)
-        {
-            return Host.Assets.Sprite(name);
+            return Assets.Skeleton(dataName, skins, list.ToArray());
         }
     }
 }

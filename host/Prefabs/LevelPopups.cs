@@ -4,6 +4,8 @@
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.Assets;
+using static Host.Prefabs.Kit;
 using static Host.Prefabs.LevelKit;
 
 namespace Host.Prefabs
@@ -94,7 +96,7 @@ namespace Host.Prefabs
             var root = Prefab("Hero_Harvest");
             Skel(root, "Hero_Harvest", null, false,
                 A("ruchang", 1.2f).Ev("yuanjian", 0.8f), A("xunhuan", 1f), A("tuichang", 0.8f));
-            var curtain = Child(root, "Curtain");
+            var curtain = Node(root, "Curtain");
             SpriteR(curtain, "curtain");
             root.AddComponent<Hero_HarvestManager>();
             return root;
@@ -110,13 +112,13 @@ namespace Host.Prefabs
             UI(win, "Image_Right"); UI(win, "Image_Left"); UI(win, "Image_Up"); UI(win, "Image_Down");
             UI(scaler, "Image_Button");
             var hero = UI(scaler, "HeroUI");
-            var heroSkel = Child(hero, "Hero");
+            var heroSkel = Node(hero, "Hero");
             Skel(heroSkel, "GuideHero", "ren_RC", false, A("ren_RC", 0.6f), A("ren_XH", 1f), A("ren_TC", 0.5f));
             var text = UI(hero, "GuideText");
             UI(UI(text, "GuideBg"), "GuideArrow");
             Label(text, "Text", "");
-            var finger = Child(root, "FingerRoot");
-            var f = Child(finger, "Finger");
+            var finger = Node(root, "FingerRoot");
+            var f = Node(finger, "Finger");
             Skel(f, "Finger", "SZ_HD_RC", false, A("SZ_HD_RC", 0.4f), A("SZ_HD_XH", 0.6f), A("SZ_HD_TC", 0.4f));
             var gm = root.AddComponent<GuideCanvasManager>();
             gm.m_Finger = finger;
@@ -183,7 +185,7 @@ namespace Host.Prefabs
                     A("shengli_tanchuang_ruchang", 0.6f), A("shengli_tanchuang_xunhuan", 1f),
                     A(M_Functions.Star_Shining_in_map, 0.5f), A(M_Functions.Star_Shining_loop_map, 1f));
                 go.AddComponent<EvaluateAnim>();
-                var star = Child(go, "StarImg");
+                var star = Node(go, "StarImg");
                 SpriteR(star, "star");
                 r[i] = go;
             }
@@ -238,7 +240,7 @@ namespace Host.Prefabs
         {
             var root = Prefab("Hero");
             Skel(root, "Hero", null, false, A("5moves", 1.5f), A("xunhuan", 1f));
-            Child(root, "Bone", 0, 200);
+            Node(root, "Bone", 0, 200);
             root.AddComponent<HeroManager>();
             return root;
         }

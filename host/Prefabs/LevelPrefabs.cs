@@ -3,6 +3,8 @@
 // colliders on what the player taps, clips and skeleton placeholders with the names the code plays).
 using System.Collections.Generic;
 using UnityEngine;
+using static Host.Assets;
+using static Host.Prefabs.Kit;
 using static Host.Prefabs.LevelKit;
 
 namespace Host.Prefabs
@@ -62,7 +64,7 @@ namespace Host.Prefabs
             im.m_Color = colour;
             im.m_sprites = Sprites("item_", 7);
             im.m_ScorechedSprite = Sprite("item_scorched");
-            item = Child(root, "Item");
+            item = Node(root, "Item");
             Clips(item, TileClips());
             return root;
         }
@@ -146,15 +148,15 @@ namespace Host.Prefabs
             var root = Piece("Dragon", M_ItemType.Dragon, M_ItemColor.Color_Dragon1, out item);
             item.AddComponent<AnimationPlay>();
             Box(item, 160, 160);
-            var dragon = Child(item, "Dragon");
+            var dragon = Node(item, "Dragon");
             Skel(dragon, "Dragon", "LD_XH", true, A("LD_XH", 1f), A("LD_fei", 0.8f), A("baoza_2", 0.6f));
             var dm = dragon.AddComponent<DragonManager>();
             var eggFx = Prefab("DragonEggBreak");
             Skel(eggFx, "DragonEggBreak", "dan_posui", false, A("dan_posui", 0.5f));
             eggFx.AddComponent<DragonEggEffect>();
             dm.DragonEggBreakEffect = eggFx;
-            SpriteR(Child(item, "DragonNest"), "dragon_nest");
-            SpriteR(Child(item, "DragonEgg"), "dragon_egg");
+            SpriteR(Node(item, "DragonNest"), "dragon_nest");
+            SpriteR(Node(item, "DragonEgg"), "dragon_egg");
             return root;
         }
 
@@ -169,10 +171,10 @@ namespace Host.Prefabs
             sm.m_itemManager = im;
             sm.m_sprites = Sprites("stone_", 3);
             Box(root, 160, 160);
-            var item = Child(root, "Item");
+            var item = Node(root, "Item");
             Skel(item, name, startAnim, loop, anims);
             Clips(item, TileClips());
-            SpriteR(Child(root, "Image"), "stone_2");
+            SpriteR(Node(root, "Image"), "stone_2");
             return root;
         }
 
@@ -193,7 +195,7 @@ namespace Host.Prefabs
         public static GameObject Lock()
         {
             var root = Prefab("Lock");
-            var item = Child(root, "Item");
+            var item = Node(root, "Item");
             var anims = new List<SkelAnim>();
             foreach (var s in new[] { "", "_zhong", "_xiao" })
             {
@@ -202,7 +204,7 @@ namespace Host.Prefabs
                 anims.Add(A("shengzi_tuichang" + s, 0.5f));
             }
             Skel(item, "Lock", null, false, anims.ToArray());
-            SpriteR(Child(root, "Image"), "lock");
+            SpriteR(Node(root, "Image"), "lock");
             root.AddComponent<LockManager>();
             return root;
         }
@@ -231,7 +233,7 @@ namespace Host.Prefabs
             var root = StoneLike("BombBox", M_ItemType.BombBox, "xiangzi_1_XH", true,
                 A("xiangzi_1_XH", 1f), A("xiangzi_2_XH", 1f), A("xiangzi_1_TZ", 0.5f).Ev("shuzi", 0.25f),
                 A("xiangzi_BZ_RC", 0.5f), A("xiangzi_BZ_XH", 1f).Ev("UI", 0.5f), A("xiangzi_TC", 0.5f), A("xiangzi_BZ_TC", 0.5f));
-            var power = Child(root, "Power");
+            var power = Node(root, "Power");
             Mesh(power, "Text", "5");
             return root;
         }

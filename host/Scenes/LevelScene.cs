@@ -4,6 +4,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Host.Prefabs;
+using static Host.Assets;
+using static Host.Prefabs.Kit;
 using static Host.Prefabs.LevelKit;
 
 namespace Host.Scenes
@@ -91,14 +93,14 @@ namespace Host.Scenes
             score.AddComponent<ScoreManager>().m_evaluates = LevelPopups.Evaluates();
 
             var sounds = new GameObject("LevelSounds");
-            var musics = Child(sounds, "Musics");
+            var musics = Node(sounds, "Musics");
             for (int i = 0; i < 4; i++)
             {
                 var src = musics.AddComponent<AudioSource>();
                 src.loop = true;
                 src.clip = Resources.Load("Sounds/Musics/Level" + i) as AudioClip;
             }
-            Child(sounds, "Audios");
+            Node(sounds, "Audios");
             sounds.AddComponent<LevelSounds>();
 
             BuildHead();
@@ -168,7 +170,7 @@ namespace Host.Scenes
             UI(buttons, "Quit", 0, 300);
             var fps = Label(root, "FPS", "40");
             fps.gameObject.SetActive(false);
-            var tools = Child(root, "Tools");
+            var tools = Node(root, "Tools");
             var toolPark = GetMoreToolPrefab.Build();
             // MeunManager.CheckTools gives the slots their tools by how many are unlocked (with one,
             // Tool5 holds the hammer), so every slot's skeleton has the loops of all five tools.
@@ -183,11 +185,11 @@ namespace Host.Scenes
             }
             for (int i = 0; i < 5; i++)
             {
-                var t = Child(tools, "Tool" + (i + 1), -400 + 200 * i, -1100);
+                var t = Node(tools, "Tool" + (i + 1), -400 + 200 * i, -1100);
                 t.tag = "ToolButton";
                 Skel(t, "Tool" + (i + 1), prefixes[i] + "_huang_XH", true, toolAnims.ToArray());
                 UI(t, "Button");
-                var bf = Child(t, "BoneFollower");
+                var bf = Node(t, "BoneFollower");
                 Label(bf, "Text_Count", "0");
                 UI(bf, "Image");
                 t.AddComponent<ToolManager>().m_ItemPark = toolPark;
