@@ -78,6 +78,15 @@ public class SideScreenTests
     }
 
     [Fact]
+    public void SpecialOffer_RunningWhenTheMapOpens_ShowsItself()
+    {
+        string o = Run(() => { M_GameData.OpenSpecialOffer(); M_GameData.IsfirstSpecialOfferShow = true; },
+            Guest, "wait 3", "show");
+        Assert.Matches("SpecialOffer\\(Clone\\)/Scaler/Scaler/Text = \"\\d\\d:\\d\\d:\\d\\d\"", o);
+        Assert.False(M_GameData.IsfirstSpecialOfferShow);
+    }
+
+    [Fact]
     public void RewardedVideos_GrantHeartAndDoubleWheelPrize()
     {
         int before = 0;
