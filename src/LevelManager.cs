@@ -125,7 +125,6 @@ public class LevelManager : MonoBehaviour {
 	private ArrayList m_Clouds=new ArrayList();
 	private ArrayList m_SantaGifts=new ArrayList();
 	private ArrayList m_BloodPips=new ArrayList();
-	private ArrayList m_EdgeObjects=new ArrayList();
 	private Hero_HarvestManager m_harvestHero;
 	private HeroManager m_hero;
 
@@ -739,7 +738,6 @@ public class LevelManager : MonoBehaviour {
 					GameObject edge=(GameObject)Instantiate(m_Edge,Vector3.zero,Quaternion.Euler(0,0,90*s));
 					edge.transform.parent=board;
 					edge.transform.localPosition=(new Vector2(col-4,row-4)+sides[s]*0.5f)*unit;
-					m_EdgeObjects.Add(edge);
 				}
 			}
 		}
@@ -811,14 +809,19 @@ public class LevelManager : MonoBehaviour {
 			if(((PendItemManager)m_Suns[i]).CheckFree())
 			{
 				m_Suns.RemoveAt(i);
-				foreach(PendItemManager cloud in m_Clouds)
-				{
-					if(cloud!=null)
-						cloud.EndAnimaiton(false);
-				}
-				m_Clouds.Clear();
+				EndClouds();
 			}
 		}
+	}
+
+	private void EndClouds()
+	{
+		foreach(PendItemManager cloud in m_Clouds)
+		{
+			if(cloud!=null)
+				cloud.EndAnimaiton(false);
+		}
+		m_Clouds.Clear();
 	}
 
 	/// <summary>
@@ -1096,7 +1099,7 @@ public class LevelManager : MonoBehaviour {
 					isTarget=item!=null&&item.ItemType==M_ItemType.Normal&&(int)item.m_Color>0&&(int)item.m_Color<8&&floorPool[x,y].CanMove;
 					break;
 				case M_CollegeSkillIndex.Skill_5_CleanIce:
-					isTarget=state==M_SquareState.Frozen1||state==M_SquareState.Frozen2||state==M_SquareState.Frozen3||state==M_SquareState.Frozen4;
+					isTarget=floorPool[x,y].isFrozen;
 					break;
 				case M_CollegeSkillIndex.Skill_6_CleanBlock:
 					isTarget=state==M_SquareState.Block1||state==M_SquareState.Block2||state==M_SquareState.Block3;
@@ -1167,12 +1170,7 @@ public class LevelManager : MonoBehaviour {
 			if(effect!=null)
 				effect.GetComponent<MultyExPlosionEffect>().setAnimation(actions.CollegeSkill_FindKey);
 		}
-		foreach(PendItemManager cloud in m_Clouds)
-		{
-			if(cloud!=null)
-				cloud.EndAnimaiton(false);
-		}
-		m_Clouds.Clear();
+		EndClouds();
 	}
 
 	private ItemManager ItemAt(Vector2 pos)

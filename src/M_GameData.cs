@@ -753,15 +753,13 @@ public static class M_GameData
 	}
 
 	/// <summary>
-	/// Cost of the next spin: free for the first spin after each local noon, then 50 more for each
-	/// spin.
+	/// Cost of the next spin: free for the first spin after each local noon (a day before the next
+	/// noon of M_Functions.GetNextNoonTime, the free-spin notification's time), then 50 more for
+	/// each spin.
 	/// </summary>
 	public static int GetTurnRewardCosts()
 	{
-		DateTime now = DateTime.Now;
-		DateTime lastNoon = now.Date.AddHours(now.Hour < 12 ? -12 : 12);
-		DateTime lastSpin = DateTimeOffset.FromUnixTimeSeconds(GetTime(TurnRewardTime)).LocalDateTime;
-		if (lastSpin < lastNoon)
+		if (GetTime(TurnRewardTime) < Now() + M_Functions.GetNextNoonTime() - 24 * 3600)
 		{
 			return 0;
 		}

@@ -27,7 +27,7 @@ public class MapManager : MonoBehaviour
 
 	public int checkNearbyDistanceByIndex(Vector2 a, Vector2 b)
 	{
-		return Mathf.Max(Mathf.Abs(Mathf.RoundToInt(a.x) - Mathf.RoundToInt(b.x)), Mathf.Abs(Mathf.RoundToInt(a.y) - Mathf.RoundToInt(b.y)));
+		return M_Functions.CheckDistanceByIndex(a, b);
 	}
 
 	public int checkLongDistanceByIndex(Vector2 a, Vector2 b)
