@@ -12,21 +12,18 @@ namespace DG.Tweening
 	{
 		public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
-			var t = TweenManager.Value<float, FloatOptions>(null, getter, setter, endValue, duration,
-				(a, b, p) => a + (b - a) * p);
-			return t;
+			return TweenManager.Value<float, FloatOptions>(null, getter, setter, endValue, duration, Mathf.LerpUnclamped);
 		}
 
 		public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
 		{
 			return TweenManager.Value<int, NoOptions>(null, getter, setter, endValue, duration,
-				(a, b, p) => (int)Math.Round(a + (b - a) * p));
+				(a, b, p) => (int)Math.Round(Mathf.LerpUnclamped(a, b, p)));
 		}
 
 		public static TweenerCore<Color, Color, ColorOptions> To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
 		{
-			return TweenManager.Value<Color, ColorOptions>(null, getter, setter, endValue, duration,
-				(a, b, p) => new Color(a.r + (b.r - a.r) * p, a.g + (b.g - a.g) * p, a.b + (b.b - a.b) * p, a.a + (b.a - a.a) * p));
+			return TweenManager.Value<Color, ColorOptions>(null, getter, setter, endValue, duration, Color.LerpUnclamped);
 		}
 	}
 }
@@ -107,20 +104,15 @@ namespace DG.Tweening.Core
 				else
 					t.active = false;
 			}
-			tweens.RemoveAll(t => !t.active);
+			// The dead tweens leave the list in the clock's pass, so that a kill from a callback during a
+			// pass does not shift the tweens still to run in it.
 			return n;
 		}
 
-		/// <summary>A tween from the current value (read when it starts) to endValue.</summary>
+		/// <summary>A tween from the current value (read when it starts) to endValue; `adjustEnd(start, end)`, if
+		/// given, fixes the end once the start is known (rotation modes).</summary>
 		internal static TweenerCore<T, T, TOpt> Value<T, TOpt>(object target, DOGetter<T> getter, DOSetter<T> setter,
-			T endValue, float duration, Func<T, T, float, T> lerp) where TOpt : struct
-		{
-			return Value<T, TOpt>(target, getter, setter, endValue, duration, lerp, null);
-		}
-
-		/// <summary>As Value; `adjustEnd(start, end)` fixes the end once the start is known (rotation modes).</summary>
-		internal static TweenerCore<T, T, TOpt> Value<T, TOpt>(object target, DOGetter<T> getter, DOSetter<T> setter,
-			T endValue, float duration, Func<T, T, float, T> lerp, Func<T, T, T> adjustEnd) where TOpt : struct
+			T endValue, float duration, Func<T, T, float, T> lerp, Func<T, T, T> adjustEnd = null) where TOpt : struct
 		{
 			var t = new TweenerCore<T, T, TOpt>();
 			bool fromSet = false;

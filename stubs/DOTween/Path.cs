@@ -31,7 +31,7 @@ namespace DG.Tweening.Plugins.Core.PathCore
 			List<Vector3> points = new List<Vector3>();
 			points.Add(start);
 			foreach (Vector3 w in wps)
-				if (Distance(points[points.Count - 1], w) > 0f)
+				if (Vector3.Distance(points[points.Count - 1], w) > 0f)
 					points.Add(w);
 			List<Vector3> s = new List<Vector3>();
 			s.Add(points[0]);
@@ -52,7 +52,7 @@ namespace DG.Tweening.Plugins.Core.PathCore
 			samples = s.ToArray();
 			lengths = new float[samples.Length];
 			for (int i = 1; i < samples.Length; i++)
-				lengths[i] = lengths[i - 1] + Distance(samples[i - 1], samples[i]);
+				lengths[i] = lengths[i - 1] + Vector3.Distance(samples[i - 1], samples[i]);
 		}
 
 		/// <summary>The point at a fraction of the path's length (eased positions outside 0..1 extend the end segments).</summary>
@@ -69,7 +69,7 @@ namespace DG.Tweening.Plugins.Core.PathCore
 				i++;
 			float seg = lengths[i] - lengths[i - 1];
 			float f = seg > 0f ? (d - lengths[i - 1]) / seg : 1f;
-			return Lerp(samples[i - 1], samples[i], f);
+			return Vector3.LerpUnclamped(samples[i - 1], samples[i], f);
 		}
 
 		static Vector3 CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
@@ -85,17 +85,6 @@ namespace DG.Tweening.Plugins.Core.PathCore
 		static float Cr(float a, float b, float c, float d, float t, float t2, float t3)
 		{
 			return 0.5f * (2f * b + (c - a) * t + (2f * a - 5f * b + 4f * c - d) * t2 + (3f * b - a - 3f * c + d) * t3);
-		}
-
-		internal static Vector3 Lerp(Vector3 a, Vector3 b, float f)
-		{
-			return new Vector3(a.x + (b.x - a.x) * f, a.y + (b.y - a.y) * f, a.z + (b.z - a.z) * f);
-		}
-
-		static float Distance(Vector3 a, Vector3 b)
-		{
-			float dx = b.x - a.x, dy = b.y - a.y, dz = b.z - a.z;
-			return (float)System.Math.Sqrt(dx * dx + dy * dy + dz * dz);
 		}
 	}
 }

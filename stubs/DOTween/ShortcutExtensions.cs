@@ -59,7 +59,7 @@ namespace DG.Tweening
 					start.y + ShortestDelta(start.y, end.y),
 					start.z + ShortestDelta(start.z, end.z));
 			return TweenManager.Value<Vector3, VectorOptions>(target, () => target.eulerAngles, v => target.eulerAngles = v,
-				endValue, duration, Lerp, adjust);
+				endValue, duration, Vector3.LerpUnclamped, adjust);
 		}
 
 		/// <summary>Rotates by `byValue` (Euler degrees) over the duration, adding each frame's step to the
@@ -82,7 +82,7 @@ namespace DG.Tweening
 				if (mode == RotateMode.Fast)
 					tw.endValue = new Vector3(ShortestDelta(0f, byValue.x), ShortestDelta(0f, byValue.y), ShortestDelta(0f, byValue.z));
 			};
-			t.evaluate = (tw, p) => Lerp(tw.startValue, tw.endValue, p);
+			t.evaluate = (tw, p) => Vector3.LerpUnclamped(tw.startValue, tw.endValue, p);
 			TweenManager.Add(t);
 			return t;
 		}
@@ -129,18 +129,14 @@ namespace DG.Tweening
 
 		static Tweener Vector(Transform target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration, bool snapping)
 		{
-			var t = TweenManager.Value<Vector3, VectorOptions>(target, getter, setter, endValue, duration,
-				snapping ? (Func<Vector3, Vector3, float, Vector3>)((a, b, p) => Snap(Lerp(a, b, p))) : Lerp);
-			t.plugOptions.snapping = snapping;
-			return t;
+			return TweenManager.Value<Vector3, VectorOptions>(target, getter, setter, endValue, duration,
+				snapping ? (a, b, p) => Snap(Vector3.LerpUnclamped(a, b, p)) : Vector3.LerpUnclamped);
 		}
 
 		static Tweener Axis(Transform target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration, bool snapping)
 		{
-			var t = TweenManager.Value<float, FloatOptions>(target, getter, setter, endValue, duration,
-				(a, b, p) => snapping ? (float)Math.Round(a + (b - a) * p) : a + (b - a) * p);
-			t.plugOptions.snapping = snapping;
-			return t;
+			return TweenManager.Value<float, FloatOptions>(target, getter, setter, endValue, duration,
+				(a, b, p) => snapping ? (float)Math.Round(Mathf.LerpUnclamped(a, b, p)) : Mathf.LerpUnclamped(a, b, p));
 		}
 
 		static Tweener Punch(Transform target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 punch, float duration, int vibrato, float elasticity)
@@ -170,7 +166,7 @@ namespace DG.Tweening
 			float u = p * swings;
 			int k = (int)u;
 			float f = u - k;
-			return Path.Lerp(Turn(punch, k, swings, elasticity), Turn(punch, k + 1, swings, elasticity), f);
+			return Vector3.LerpUnclamped(Turn(punch, k, swings, elasticity), Turn(punch, k + 1, swings, elasticity), f);
 		}
 
 		static Vector3 Turn(Vector3 punch, int j, int swings, float elasticity)
@@ -207,11 +203,6 @@ namespace DG.Tweening
 			return d;
 		}
 
-		static Vector3 Lerp(Vector3 a, Vector3 b, float p)
-		{
-			return Path.Lerp(a, b, p);
-		}
-
 		static Vector3 Snap(Vector3 v)
 		{
 			return new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
@@ -223,7 +214,7 @@ namespace DG.Tweening
 		public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
 		{
 			return TweenManager.Value<float, FloatOptions>(target, () => target.alpha, a => target.alpha = a, endValue, duration,
-				(a, b, p) => a + (b - a) * p);
+				Mathf.LerpUnclamped);
 		}
 	}
 }

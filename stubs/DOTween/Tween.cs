@@ -45,15 +45,15 @@ namespace DG.Tweening
 			return target != null && unityTarget == null;
 		}
 
-		/// <summary>Advances by dt seconds; returns false once the tween is over.</summary>
-		internal bool Advance(float dt)
+		/// <summary>Advances by dt seconds.</summary>
+		internal void Advance(float dt)
 		{
 			if (!active)
-				return false;
+				return;
 			if (TargetDestroyed())
 			{
 				active = false;
-				return false;
+				return;
 			}
 			if (!started)
 			{
@@ -62,12 +62,9 @@ namespace DG.Tweening
 			}
 			elapsed += dt;
 			if (elapsed < duration - Epsilon)
-			{
 				Apply(EasedPosition((float)(elapsed / duration)));
-				return true;
-			}
-			Finish();
-			return false;
+			else
+				Finish();
 		}
 
 		/// <summary>Sets the end value and raises OnComplete (the tween is already dead when it runs).</summary>
@@ -109,7 +106,6 @@ namespace DG.Tweening.Core
 		internal DOSetter<T1> setter;
 		internal T2 startValue;
 		internal T2 endValue;
-		internal TPlugOptions plugOptions;
 		/// <summary>Reads the start value (skipped for the value when From() already set it).</summary>
 		internal Action<TweenerCore<T1, T2, TPlugOptions>> startup;
 		/// <summary>The value at an eased position.</summary>
@@ -131,7 +127,6 @@ namespace DG.Tweening.Plugins.Options
 {
 	public struct FloatOptions
 	{
-		internal bool snapping;
 	}
 
 	/// <summary>A colour tween has no settings the game uses.</summary>
@@ -146,7 +141,6 @@ namespace DG.Tweening.Plugins.Options
 
 	internal struct VectorOptions
 	{
-		internal bool snapping;
 	}
 
 	internal struct NoOptions

@@ -30,7 +30,7 @@ public class SkeletonDataAsset : ScriptableObject
 	{
 		SkeletonDataAsset asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
 		asset.name = name;
-		asset.skeletonData = new Spine.SkeletonData(name, skins, animations);
+		asset.skeletonData = new Spine.SkeletonData(skins, animations);
 		asset.stateData = new Spine.AnimationStateData(asset.skeletonData);
 		return asset;
 	}

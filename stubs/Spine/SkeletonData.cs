@@ -19,11 +19,6 @@ namespace Spine
 			this.events = (Event[])(events ?? new Event[0]).Clone();
 			Array.Sort(this.events, (a, b) => a.time.CompareTo(b.time));
 		}
-
-		public string Name
-		{
-			get { return name; }
-		}
 	}
 
 	/// <summary>An event key of an animation; ToString() is the event's name.</summary>
@@ -48,13 +43,11 @@ namespace Spine
 	/// <summary>The data of one skeleton: its skins (always including "default") and animations.</summary>
 	public class SkeletonData
 	{
-		internal readonly string name;
 		internal readonly List<string> skins = new List<string>();
 		internal readonly List<Animation> animations = new List<Animation>();
 
-		internal SkeletonData(string name, string[] skins, Animation[] animations)
+		internal SkeletonData(string[] skins, Animation[] animations)
 		{
-			this.name = name;
 			this.skins.Add("default");
 			if (skins != null)
 				foreach (string s in skins)
