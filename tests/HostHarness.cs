@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using Host;
+using UnityEngine;
 
 public static class HostHarness
 {
@@ -37,6 +38,30 @@ public static class HostHarness
     public static string Run(Action setup, params string[] commands)
     {
         return Run(null, setup, commands);
+    }
+
+    /// <summary>Boots with setup, then from the map opens the popup of marker n (0 = the map's first
+    /// level) and plays it; returns what was printed.</summary>
+    public static string PlayFromMap(Action setup, int marker)
+    {
+        return Run(setup, Guest, "wait 3", "click " + Levels + "/Level(Clone)[" + marker + "]", "wait 1",
+            "click " + Popup + "/Play", "wait 8");
+    }
+
+    /// <summary>Runs more commands in the world as it is; returns what they printed.</summary>
+    public static string Do(params string[] commands)
+    {
+        var output = new StringWriter();
+        foreach (string c in commands) Program.Execute(c, output);
+        return output.ToString();
+    }
+
+    /// <summary>A fresh engine world (EngineHost.Reset) on a new, empty save folder, without the host's scenes.</summary>
+    public static void NewWorld()
+    {
+        string dir = NewDataFolder();
+        Directory.CreateDirectory(dir);
+        EngineHost.Reset(dir);
     }
 
     /// <summary>Marks levels 1..last-1 won (open) and last reached, as play would have.</summary>

@@ -78,15 +78,13 @@ public class LevelBoardTests
     static int[] SwapHitting(Func<int, int, bool> hit, bool next = false)
     {
         Func<int, int, bool> target = next ? (i, j) => hit(i + 1, j) || hit(i - 1, j) || hit(i, j + 1) || hit(i, j - 1) : hit;
-        for (int y = 0; y < 9; y++)
-            for (int x = 0; x < 9; x++)
-                foreach (var d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
-                {
-                    int x2 = x + d[0], y2 = y + d[1];
-                    if (x2 > 8 || y2 > 8 || LineColour(x, y) == 0 || LineColour(x2, y2) == 0 || !Game.FloorPool[x, y].CanMove || !Game.FloorPool[x2, y2].CanMove) continue;
-                    Func<int, int, int> c = (i, j) => i == x && j == y ? LineColour(x2, y2) : i == x2 && j == y2 ? LineColour(x, y) : LineColour(i, j);
-                    if (LevelPlayTests.Lines(c, x, y).Concat(LevelPlayTests.Lines(c, x2, y2)).Any(p => target(p[0], p[1]))) return new[] { x, y, x2, y2 };
-                }
+        foreach (var s in LevelPlayTests.Pairs())
+        {
+            int x = s[0], y = s[1], x2 = s[2], y2 = s[3];
+            if (LineColour(x, y) == 0 || LineColour(x2, y2) == 0 || !Game.FloorPool[x, y].CanMove || !Game.FloorPool[x2, y2].CanMove) continue;
+            var c = LevelPlayTests.After(s, LineColour);
+            if (LevelPlayTests.Lines(c, x, y).Concat(LevelPlayTests.Lines(c, x2, y2)).Any(p => target(p[0], p[1]))) return s;
+        }
         return null;
     }
 

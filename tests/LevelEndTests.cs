@@ -1,10 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static HostHarness;
 
 /// <summary>The end of a level, played from the map as a player does: a win (harvest, victory popup,
 /// Close / Next back to the map) and a loss (buy moves, shop, fail popup, Try Again / Close, hearts).</summary>
@@ -15,13 +15,6 @@ public class LevelEndTests
     const string Fail = "PopupCanvas_Fail(Clone)/Scaler/Scaler";
     const string Heart = "HeadInMap/Scaler/Head/Heart/Heart_Image/Heart_Text";
 
-    static string Do(params string[] commands)
-    {
-        var w = new StringWriter();
-        foreach (string c in commands) Program.Execute(c, w);
-        return w.ToString();
-    }
-
     static string Text(string path)
     {
         var go = Program.Resolve(path);
@@ -31,9 +24,7 @@ public class LevelEndTests
     /// <summary>From the title to level n's popup on the map, then Play.</summary>
     static void PlayFromMap(int level, Action setup)
     {
-        HostHarness.Run(setup, HostHarness.Guest, "wait 3",
-            "click " + HostHarness.Levels + "/Level(Clone)[" + (level - 1) + "]", "wait 1",
-            "click " + HostHarness.Popup + "/Play", "wait 8");
+        HostHarness.PlayFromMap(setup, level - 1);
         Assert.Equal("LevelSence", Application.loadedLevelName);
     }
 
@@ -54,23 +45,19 @@ public class LevelEndTests
     {
         var goals = LevelManager.Instance.m_Collections.Select(g => (int)g).ToArray();
         int[] best = null; int bestScore = 0;
-        for (int y = 0; y < 9; y++)
-            for (int x = 0; x < 9; x++)
-                foreach (var d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
-                {
-                    int x2 = x + d[0], y2 = y + d[1];
-                    if (x2 > 8 || y2 > 8 || LevelPlayTests.ColourAt(x, y) < 0 || LevelPlayTests.ColourAt(x2, y2) < 0) continue;
-                    if (cols != null && (!cols.Contains(x) || !cols.Contains(x2))) continue;
-                    Func<int, int, int> c = (i, j) => i == x && j == y ? LevelPlayTests.ColourAt(x2, y2)
-                        : i == x2 && j == y2 ? LevelPlayTests.ColourAt(x, y) : LevelPlayTests.ColourAt(i, j);
-                    int score = 0;
-                    foreach (var p in new[] { new[] { x, y }, new[] { x2, y2 } })
-                    {
-                        int n = RunAt(p[0], p[1], c);
-                        if (n > 0) score += goals.Contains(c(p[0], p[1])) == win ? 10 * n : 1;
-                    }
-                    if (score > bestScore) { bestScore = score; best = new[] { x, y, x2, y2 }; }
-                }
+        foreach (var s in LevelPlayTests.Pairs())
+        {
+            if (LevelPlayTests.ColourAt(s[0], s[1]) < 0 || LevelPlayTests.ColourAt(s[2], s[3]) < 0) continue;
+            if (cols != null && (!cols.Contains(s[0]) || !cols.Contains(s[2]))) continue;
+            var c = LevelPlayTests.After(s, LevelPlayTests.ColourAt);
+            int score = 0;
+            for (int k = 0; k < 4; k += 2)
+            {
+                int n = RunAt(s[k], s[k + 1], c);
+                if (n > 0) score += goals.Contains(c(s[k], s[k + 1])) == win ? 10 * n : 1;
+            }
+            if (score > bestScore) { bestScore = score; best = s; }
+        }
         return best;
     }
 

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static HostHarness;
 
 /// <summary>The level's other features as a player meets them: the save has the progress, the title,
 /// the map marker and the level popup's Play open the level, then clicks on the menu and the header
@@ -20,7 +20,7 @@ public class LevelFeatureTests
     {
         int map = level <= 10 ? 0 : (level - 11) / 20 + 1;
         int first = map == 0 ? 1 : 11 + 20 * (map - 1);
-        string o = HostHarness.Run(() =>
+        string o = HostHarness.PlayFromMap(() =>
         {
             HostHarness.Progress(lastLevel);
             M_GameData.CheckUnlockTools(); // as the wins up to lastLevel did
@@ -28,18 +28,10 @@ public class LevelFeatureTests
             M_GameData.setMapIndex(map);
             M_GameData.SetLockMap(map + 1);
             if (more != null) more();
-        }, HostHarness.Guest, "wait 3", "click " + HostHarness.Levels + "/Level(Clone)[" + (level - first) + "]", "wait 1",
-            "click " + HostHarness.Popup + "/Play", "wait 8");
+        }, level - first);
         LevelPlayTests.WaitForPlay(10);
         Assert.Equal(level, M_GameData.getMapLevel());
         return o;
-    }
-
-    static string Do(params string[] commands)
-    {
-        var w = new StringWriter();
-        foreach (string c in commands) Program.Execute(c, w);
-        return w.ToString();
     }
 
     static GameObject Piece(int x, int y) { return M_GamePlay.Instance.ItemPool[x, y]; }
@@ -51,27 +43,20 @@ public class LevelFeatureTests
     {
         Func<int, int, int> c0 = LevelPlayTests.ColourAt;
         int[] best = null; int bestScore = int.MinValue;
-        for (int y = 0; y < 9; y++)
-            for (int x = 0; x < 9; x++)
-                foreach (var d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
-                {
-                    int x2 = x + d[0], y2 = y + d[1];
-                    if (x2 > 8 || y2 > 8 || c0(x, y) < 0 || c0(x2, y2) < 0) continue;
-                    var c = After(new[] { x, y, x2, y2 });
-                    var cells = LevelPlayTests.Lines(c, x, y).Concat(LevelPlayTests.Lines(c, x2, y2)).ToList();
-                    if (cells.Count == 0) continue;
-                    int s = score(cells, c);
-                    if (s > bestScore) { bestScore = s; best = new[] { x, y, x2, y2 }; }
-                }
+        foreach (var p in LevelPlayTests.Pairs())
+        {
+            if (c0(p[0], p[1]) < 0 || c0(p[2], p[3]) < 0) continue;
+            var c = After(p);
+            var cells = LevelPlayTests.Lines(c, p[0], p[1]).Concat(LevelPlayTests.Lines(c, p[2], p[3])).ToList();
+            if (cells.Count == 0) continue;
+            int s = score(cells, c);
+            if (s > bestScore) { bestScore = s; best = p; }
+        }
         return best;
     }
 
     /// <summary>The colours of the board after the swap s.</summary>
-    static Func<int, int, int> After(int[] s)
-    {
-        Func<int, int, int> c0 = LevelPlayTests.ColourAt;
-        return (i, j) => i == s[0] && j == s[1] ? c0(s[2], s[3]) : i == s[2] && j == s[3] ? c0(s[0], s[1]) : c0(i, j);
-    }
+    static Func<int, int, int> After(int[] s) { return LevelPlayTests.After(s, LevelPlayTests.ColourAt); }
 
     static void SwapAndSettle(int[] s)
     {

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,9 +16,7 @@ public class LevelManagerTests
     [Fact]
     public void EveryLevelFile_ReadsIntoAPlayableLevel()
     {
-        var dir = Path.Combine(Path.GetTempPath(), "lm_" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        EngineHost.Reset(dir);
+        HostHarness.NewWorld();
         for (int level = 1; level <= M_Functions.MaxLevel; level++)
         {
             var lm = ReadLevel(level);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +16,7 @@ public class LevelPlayTests
     /// chosen, as the map's Play button leaves it; plays until the board takes input.</summary>
     internal static void OpenLevel(int level)
     {
-        var dir = Path.Combine(Path.GetTempPath(), "lvl_" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        EngineHost.Reset(dir);
+        HostHarness.NewWorld();
         UnityEngine.Random.InitState(HostHarness.Seed);
         EngineHost.RegisterScene("TitleSence", () => { });
         EngineHost.RegisterScene("MapSence", () => { });
@@ -74,21 +71,32 @@ public class LevelPlayTests
         return r;
     }
 
-    /// <summary>A neighbouring pair of plain pieces whose exchange makes (or, with want=false,
-    /// doesn't make) a line of three.</summary>
-    internal static int[] FindSwap(bool want)
+    /// <summary>Every neighbouring pair {x, y, x2, y2} on the board (right, then up), row by row.</summary>
+    internal static IEnumerable<int[]> Pairs()
     {
         for (int y = 0; y < 9; y++)
             for (int x = 0; x < 9; x++)
                 foreach (var d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
-                {
-                    int x2 = x + d[0], y2 = y + d[1];
-                    if (x2 > 8 || y2 > 8 || ColourAt(x, y) < 0 || ColourAt(x2, y2) < 0) continue;
-                    Func<int, int, int> c = (i, j) =>
-                        i == x && j == y ? ColourAt(x2, y2) : i == x2 && j == y2 ? ColourAt(x, y) : ColourAt(i, j);
-                    bool makes = Lines(c, x, y).Count > 0 || Lines(c, x2, y2).Count > 0;
-                    if (makes == want) return new[] { x, y, x2, y2 };
-                }
+                    if (x + d[0] <= 8 && y + d[1] <= 8) yield return new[] { x, y, x + d[0], y + d[1] };
+    }
+
+    /// <summary>The colours c reads once the pair s is swapped.</summary>
+    internal static Func<int, int, int> After(int[] s, Func<int, int, int> c)
+    {
+        return (i, j) => i == s[0] && j == s[1] ? c(s[2], s[3]) : i == s[2] && j == s[3] ? c(s[0], s[1]) : c(i, j);
+    }
+
+    /// <summary>A neighbouring pair of plain pieces whose exchange makes (or, with want=false,
+    /// doesn't make) a line of three.</summary>
+    internal static int[] FindSwap(bool want)
+    {
+        foreach (var s in Pairs())
+        {
+            if (ColourAt(s[0], s[1]) < 0 || ColourAt(s[2], s[3]) < 0) continue;
+            var c = After(s, ColourAt);
+            bool makes = Lines(c, s[0], s[1]).Count > 0 || Lines(c, s[2], s[3]).Count > 0;
+            if (makes == want) return s;
+        }
         return null;
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,9 +7,7 @@ public class M_GameDataTests
 {
 	static void FreshSave()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.Reset(dir);
+		HostHarness.NewWorld();
 	}
 
 	// Moves a saved Unix-seconds time stamp back, as if that much time had passed.

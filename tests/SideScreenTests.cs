@@ -95,11 +95,9 @@ public class SideScreenTests
             "click GetMore(Clone)/Scaler/Scaler/Button_Close", "wait 1");
         Assert.Equal(3, M_GameData.getHeart());
         before = Owned() + M_GameData.GetPlayerGold();
-        var w = new System.IO.StringWriter();
-        foreach (string c in new[] { "click HeadInMap/Scaler/TurnRewardButton", "wait 1", "click " + Wheel + "/RewardTable/Button",
-            "wait 5", "click " + Reward + "/Open_Ads", "wait 1", "show " + Reward + "/Rewards" })
-            Host.Program.Execute(c, w);
-        Assert.Matches("Rewards/Text = \"x(2|6|100|300)\"", w.ToString());
+        string w = Do("click HeadInMap/Scaler/TurnRewardButton", "wait 1", "click " + Wheel + "/RewardTable/Button",
+            "wait 5", "click " + Reward + "/Open_Ads", "wait 1", "show " + Reward + "/Rewards");
+        Assert.Matches("Rewards/Text = \"x(2|6|100|300)\"", w);
         Assert.True(Owned() + M_GameData.GetPlayerGold() > before);
     }
 

@@ -109,11 +109,7 @@ public class TitleMapTests
     {
         string o = Run(() => Progress(2), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1");
         M_GameData.setHeart(0);
-        var output = new System.IO.StringWriter();
-        Program.Execute("click " + Popup + "/Play", output);
-        Program.Execute("wait 1", output);
-        Program.Execute("show", output);
-        o = output.ToString();
+        o = Do("click " + Popup + "/Play", "wait 1", "show");
         Assert.Contains("scene: MapSence", o);
         Assert.Contains("GetMore(Clone)/Scaler/Scaler/Background_Level/RefillLives/GoldBar/Text_Count = \"200\"", o);
     }

@@ -25,13 +25,10 @@ namespace Host.Prefabs
             return EngineHost.NewPrefab(name);
         }
 
-        /// <summary>A popup canvas root: Canvas on the root, the usual Scaler/Scaler shape below.</summary>
-        public static GameObject Canvas(string name, bool prefab)
+        /// <summary>A popup canvas prefab root (RectTransform + Canvas), filled by the caller.</summary>
+        public static GameObject CanvasPrefab(string name)
         {
-            var root = prefab ? Prefab(name) : new GameObject(name);
-            if (root.GetComponent<RectTransform>() == null) root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
-            return root;
+            return EngineHost.AsPrefab(Kit.Canvas(name));
         }
 
         /// <summary>A legacy Animation with named clips of the given lengths (seconds).</summary>

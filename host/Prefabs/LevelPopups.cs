@@ -1,7 +1,6 @@
 // Level-side popups and actors as Unity prefabs: victory (normal and challenge), fail, buy moves,
 // exit level, the harvest hero, the guide overlay, the boss, the tool animation, the boss health
 // pip and the star/praise animations ScoreManager spawns.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Assets;
@@ -12,28 +11,20 @@ namespace Host.Prefabs
 {
     public static class LevelPopups
     {
-        /// <summary>Sets a [SerializeField] private field, as the Inspector does.</summary>
-        public static void SetSerialized(object target, string field, object value)
-        {
-            var f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            f.SetValue(target, value);
-        }
-
-        /// <summary>root(Canvas)/Scaler/Scaler with Button_Close and Background_Level; returns Background_Level.</summary>
-        static GameObject Shell(GameObject root, out GameObject inner)
+        /// <summary>root(Canvas)/Scaler/{Curtain, Scaler/{Button_Close, Background_Level}}; returns Background_Level.</summary>
+        static GameObject Shell(GameObject root)
         {
             var scaler = UI(root, "Scaler");
             UI(scaler, "Curtain");
-            inner = UI(scaler, "Scaler");
+            var inner = UI(scaler, "Scaler");
             UI(inner, "Button_Close", 400, 600);
             return UI(inner, "Background_Level");
         }
 
         public static GameObject Victory(string name)
         {
-            var root = Canvas(name, true);
-            GameObject inner;
-            var bg = Shell(root, out inner);
+            var root = CanvasPrefab(name);
+            var bg = Shell(root);
             UI(bg, "Next", 0, -400);
             var stars = UI(bg, "Stars_lighting", 0, 300);
             UI(stars, "Star1", -200, 0); UI(stars, "Star2", 0, 40); UI(stars, "Star3", 200, 0);
@@ -45,9 +36,8 @@ namespace Host.Prefabs
 
         public static GameObject Fail()
         {
-            var root = Canvas("PopupCanvas_Fail", true);
-            GameObject inner;
-            var bg = Shell(root, out inner);
+            var root = CanvasPrefab("PopupCanvas_Fail");
+            var bg = Shell(root);
             UI(bg, "TryAgain", 0, -400);
             Label(UI(bg, "LevelInfo", 0, 500), "Text_Level", "Level");
             var fail = root.AddComponent<PopupManager_Fail>();
@@ -57,9 +47,8 @@ namespace Host.Prefabs
 
         public static GameObject BuyMoves(GameObject shop)
         {
-            var root = Canvas("BuyMoves", true);
-            GameObject inner;
-            var bg = Shell(root, out inner);
+            var root = CanvasPrefab("BuyMoves");
+            var bg = Shell(root);
             var playOn = UI(bg, "PlayOn", 0, -400);
             Label(UI(playOn, "GoldBar"), "Text_Count", "80");
             Label(bg, "Text_Detail", "You are out of moves!", 0, 300);
@@ -80,16 +69,6 @@ namespace Host.Prefabs
             return root;
         }
 
-        public static GameObject ExitLevel()
-        {
-            var root = Canvas("ExitLevelCanvas", true);
-            GameObject inner;
-            var bg = Shell(root, out inner);
-            UI(bg, "Exit", 0, -300);
-            root.AddComponent<ExitLevelManager>();
-            return root;
-        }
-
         /// <summary>The harvest hero: enters ("ruchang", event "yuanjian"), loops, leaves ("tuichang").</summary>
         public static GameObject HarvestHero()
         {
@@ -105,7 +84,7 @@ namespace Host.Prefabs
         /// <summary>The in-level guide overlay (GuideCanvasManager) with its window, hero and finger.</summary>
         public static GameObject Guide()
         {
-            var root = Canvas("GuideCanvas", true);
+            var root = CanvasPrefab("GuideCanvas");
             var active = UI(root, "Canvas_Active");
             var scaler = UI(active, "Scaler_NO");
             var win = UI(scaler, "Image_Active");
@@ -219,7 +198,7 @@ namespace Host.Prefabs
         /// <summary>LevelManager.m_LevelTarget: the goal banner shown at the start.</summary>
         public static GameObject LevelTarget()
         {
-            var root = Canvas("LevelTarget", true);
+            var root = CanvasPrefab("LevelTarget");
             var inner = UI(UI(root, "Scaler"), "Scaler");
             var shadow = UI(inner, "shadow");
             Label(UI(shadow, "violetBg"), "Text_Goals", "");

@@ -32,6 +32,19 @@ namespace Host.Prefabs
             };
         }
 
+        /// <summary>Enter, loop and leave of each of the three sizes ("", "_zhong", "_xiao") of a block.</summary>
+        static SkelAnim[] SizedAnims(string prefix)
+        {
+            var l = new List<SkelAnim>();
+            foreach (var s in new[] { "", "_zhong", "_xiao" })
+            {
+                l.Add(A(prefix + "_ruchang" + s, 0.5f));
+                l.Add(A(prefix + "_xunhuan" + s, 1f));
+                l.Add(A(prefix + "_tuichang" + s, 0.5f));
+            }
+            return l.ToArray();
+        }
+
         static SkelAnim[] DeadAnims()
         {
             var l = new List<SkelAnim>();
@@ -72,20 +85,17 @@ namespace Host.Prefabs
         /// <summary>A colour piece (colour 1..7 = B G O R V Y Bless): sprite, clips, tap relay, collider.</summary>
         public static GameObject ColourTile(int colour)
         {
-            GameObject item;
-            var root = Piece("Item_" + ColourNames[colour], M_ItemType.Normal, (M_ItemColor)colour, out item);
-            root.GetComponent<ItemManager>().m_spriteRenderer = SpriteR(item, "item_" + ColourNames[colour]);
-            item.AddComponent<AnimationPlay>();
-            Box(item, 160, 160);
-            return root;
+            return SpritePiece("Item_" + ColourNames[colour], M_ItemType.Normal, (M_ItemColor)colour, "item_" + ColourNames[colour]);
         }
 
-        /// <summary>m_MultyItems[0] (and m_MultyEffect): the stripe/cross overlay laid on a piece.</summary>
-        public static GameObject Overlay()
+        /// <summary>A piece drawn by a sprite on its "Item", with the tap relay and collider.</summary>
+        static GameObject SpritePiece(string name, M_ItemType type, M_ItemColor colour, string sprite)
         {
-            var root = Prefab("MultyItems");
-            Skel(root, "MultyItems", null, false, EffectAnims());
-            root.AddComponent<MultyExPlosionEffect>();
+            GameObject item;
+            var root = Piece(name, type, colour, out item);
+            root.GetComponent<ItemManager>().m_spriteRenderer = SpriteR(item, sprite);
+            item.AddComponent<AnimationPlay>();
+            Box(item, 160, 160);
             return root;
         }
 
@@ -120,12 +130,7 @@ namespace Host.Prefabs
         /// <summary>m_MultyItems[3]: the cross piece (sprite piece of the match colour).</summary>
         public static GameObject CrossPiece()
         {
-            GameObject item;
-            var root = Piece("CrossMarch", M_ItemType.CrossMarch, M_ItemColor.Color_B, out item);
-            root.GetComponent<ItemManager>().m_spriteRenderer = SpriteR(item, "item_B");
-            item.AddComponent<AnimationPlay>();
-            Box(item, 160, 160);
-            return root;
+            return SpritePiece("CrossMarch", M_ItemType.CrossMarch, M_ItemColor.Color_B, "item_B");
         }
 
         /// <summary>m_SpecialItems[0]: the collectable (pumpkin, box, potion) played by setSpecialAnim.</summary>
@@ -181,14 +186,7 @@ namespace Host.Prefabs
         /// <summary>m_Blocks[0]: stone (three sizes).</summary>
         public static GameObject Stone()
         {
-            var anims = new List<SkelAnim>();
-            foreach (var s in new[] { "", "_zhong", "_xiao" })
-            {
-                anims.Add(A("shitou_ruchang" + s, 0.5f));
-                anims.Add(A("shitou_xunhuan" + s, 1f));
-                anims.Add(A("shitou_tuichang" + s, 0.5f));
-            }
-            return StoneLike("Stone", M_ItemType.Stone, null, false, anims.ToArray());
+            return StoneLike("Stone", M_ItemType.Stone, null, false, SizedAnims("shitou"));
         }
 
         /// <summary>m_Blocks[1]: the rope lock laid on a floor ("Lock(Clone)").</summary>
@@ -196,14 +194,7 @@ namespace Host.Prefabs
         {
             var root = Prefab("Lock");
             var item = Node(root, "Item");
-            var anims = new List<SkelAnim>();
-            foreach (var s in new[] { "", "_zhong", "_xiao" })
-            {
-                anims.Add(A("shengzi_ruchang" + s, 0.5f));
-                anims.Add(A("shengzi_xunhuan" + s, 1f));
-                anims.Add(A("shengzi_tuichang" + s, 0.5f));
-            }
-            Skel(item, "Lock", null, false, anims.ToArray());
+            Skel(item, "Lock", null, false, SizedAnims("shengzi"));
             SpriteR(Node(root, "Image"), "lock");
             root.AddComponent<LockManager>();
             return root;
@@ -252,7 +243,9 @@ namespace Host.Prefabs
         }
 
         // ---------------------------------------------------------------- effects
-        public static GameObject Lightning(string name)
+        /// <summary>A board effect (MultyExPlosionEffect) on a skeleton with every EffectAnims animation:
+        /// the overlay laid on a piece, the lightnings and the pooled MultyExplosionEffect.</summary>
+        public static GameObject Effect(string name)
         {
             var root = Prefab(name);
             Skel(root, name, null, false, EffectAnims());
@@ -313,10 +306,7 @@ namespace Host.Prefabs
         public static void RegisterPoolEffects()
         {
             EngineHost.RegisterAsset("Effects/ItemDeadEffect", ItemDeadEffect().transform);
-            var multy = Prefab("MultyExplosionEffect");
-            Skel(multy, "MultyExplosionEffect", null, false, EffectAnims());
-            multy.AddComponent<MultyExPlosionEffect>();
-            EngineHost.RegisterAsset("Effects/MultyExplosionEffect", multy.transform);
+            EngineHost.RegisterAsset("Effects/MultyExplosionEffect", Effect("MultyExplosionEffect").transform);
             EngineHost.RegisterAsset("Effects/Score_Show", ScoreShow().transform);
             EngineHost.RegisterAsset("Effects/IceBreak", IceBreak().transform);
         }

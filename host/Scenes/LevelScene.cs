@@ -22,23 +22,16 @@ namespace Host.Scenes
         public static void Build()
         {
             // ---- camera: orthographic, the 9x160 board fills the 1080 px width.
-            var cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            var c = cam.AddComponent<Camera>();
-            c.orthographic = true;
-            c.orthographicSize = 1280f;
-            cam.transform.position = new Vector3(0, 0, -1000);
+            MainCamera(1280f);
 
             // ---- background canvas
-            var gpc = new GameObject("GamePlayCanvas");
-            gpc.AddComponent<RectTransform>();
-            gpc.AddComponent<Canvas>();
+            var gpc = Canvas("GamePlayCanvas");
             UI(gpc, "BackGround");
 
             // ---- prefabs
             var tiles = new GameObject[7];
             for (int i = 0; i < 7; i++) tiles[i] = LevelPrefabs.ColourTile(i + 1);
-            var overlay = LevelPrefabs.Overlay();
+            var overlay = LevelPrefabs.Effect("MultyItems"); // m_MultyItems[0], m_MultyEffect: the stripe/cross overlay
             var loading = LoadingCanvasPrefab.Build();
             var shop = ShopPrefab.Build();
 
@@ -50,8 +43,8 @@ namespace Host.Scenes
             gp.m_MultyItems = new[] { overlay, LevelPrefabs.FivePiece(), LevelPrefabs.BatPiece(), LevelPrefabs.CrossPiece() };
             gp.m_SpecialItems = new[] { LevelPrefabs.SpecialPiece(), LevelPrefabs.DragonPiece() };
             gp.m_Blocks = new[] { LevelPrefabs.Stone(), LevelPrefabs.Lock(), LevelPrefabs.Book(), LevelPrefabs.SantaGift(), LevelPrefabs.BombBox(), LevelPrefabs.MagicBottle() };
-            gp.m_lightning = LevelPrefabs.Lightning("Lightning");
-            gp.m_LightningHarvest = LevelPrefabs.Lightning("LightningHarvest");
+            gp.m_lightning = LevelPrefabs.Effect("Lightning");
+            gp.m_LightningHarvest = LevelPrefabs.Effect("LightningHarvest");
             gp.m_MultyEffect = overlay;
             gp.m_Boss = LevelPopups.Boss();
             gp.m_Tool = LevelPopups.Tool();
@@ -73,7 +66,7 @@ namespace Host.Scenes
             me.m_Corner = LevelPrefabs.Corner();
             var curves = new AnimationCurve[9];
             for (int i = 0; i < 9; i++) curves[i] = AnimationCurve.Linear(0, 0, 1, 1);
-            LevelPopups.SetSerialized(me, "m_CocllectCurves", curves);
+            Set(me, "m_CocllectCurves", curves);
 
             var lmGo = new GameObject("LevelManager");
             var lm = lmGo.AddComponent<LevelManager>();
@@ -111,9 +104,7 @@ namespace Host.Scenes
         /// steps and score.</summary>
         static void BuildHead()
         {
-            var root = new GameObject("UIHead");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
+            var root = Canvas("UIHead");
             var scaler = UI(root, "Scaler");
             var head = UI(scaler, "Head", 0, 1100);
             for (int i = 1; i <= 3; i++)
@@ -154,15 +145,13 @@ namespace Host.Scenes
             uh.m_SkillIcons = Sprites("skill_icon_", 12);
             uh.m_StarGos = stars;
             uh.m_Hero = LevelPopups.Hero();
-            LevelPopups.SetSerialized(uh, "Sprites_SkillHead", Sprites("skill_head_", 12));
+            Set(uh, "Sprites_SkillHead", Sprites("skill_head_", 12));
         }
 
         /// <summary>The level menu: Menu toggle, Buttons/Music, Audio, Quit and Tools/Tool1..Tool5.</summary>
         static void BuildMenu()
         {
-            var root = new GameObject("Meun");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
+            var root = Canvas("Meun");
             UI(root, "Menu", 460, -1150);
             var buttons = UI(root, "Buttons", 460, -1000);
             UI(UI(buttons, "Music", 0, 0), "Image");
@@ -202,7 +191,7 @@ namespace Host.Scenes
         /// exit buttons and their labels.</summary>
         static GameObject ExitLevel()
         {
-            var root = Canvas("ExitLevelCanvas", true);
+            var root = CanvasPrefab("ExitLevelCanvas");
             var scaler = UI(root, "Scaler");
             UI(scaler, "Curtain");
             var inner = UI(scaler, "Scaler");
