@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal static int s_TargetFrameRate = -1;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static string persistentDataPath { get { return EngineHost.s_PersistentPath; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static string version { get { return EngineHost.Version; } }
@@ -35,7 +34,6 @@ namespace UnityEngine
 		}
 
 		public static string loadedLevelName { get { return EngineHost.s_LoadedLevelName; } }
-		public static int loadedLevel { get { return EngineHost.s_LoadedLevel; } }
 
 		public static void LoadLevel(int index) { EngineHost.RequestLoad(index, true); }
 
@@ -61,11 +59,8 @@ namespace UnityEngine
 	public sealed class Time
 	{
 		public static float deltaTime { get { return EngineHost.FrameTime; } }
-		public static float unscaledDeltaTime { get { return EngineHost.FrameTime; } }
 		public static float time { get { return (float)EngineHost.s_Time; } }
-		public static float unscaledTime { get { return (float)EngineHost.s_Time; } }
 		public static float realtimeSinceStartup { get { return (float)EngineHost.s_Time; } }
-		public static int frameCount { get { return EngineHost.s_Frame; } }
 	}
 
 	public sealed class Screen
@@ -95,9 +90,6 @@ namespace UnityEngine
 
 		public static void Log(object message) { if (s_Logger.logEnabled) EngineHost.Write(Text(message)); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { if (s_Logger.logEnabled) EngineHost.Write("Warning: " + Text(message)); }
-		public static void LogError(object message) { if (s_Logger.logEnabled) EngineHost.Write("Error: " + Text(message)); }
-		public static void LogException(Exception exception) { if (s_Logger.logEnabled) EngineHost.LogException(exception); }
 	}
 
 	public enum KeyCode
@@ -172,7 +164,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -196,18 +187,6 @@ namespace UnityEngine
 			return s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
 
-		public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if (s_Values.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			s_Values.Clear();
-			Save();
-		}
 	}
 
 	public sealed class Resources
@@ -231,20 +210,10 @@ namespace UnityEngine
 	}
 
 	// There is no network here: every request fails at once.
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
-		readonly string m_Url;
+		public WWW(string url) { }
 
-		public WWW(string url) { m_Url = url; }
-
-		public string url { get { return m_Url; } }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public string error { get { return "Couldn't resolve host: no network"; } }
 		public Texture2D texture { get { return null; } }
-		public string text { get { return ""; } }
-		public byte[] bytes { get { return new byte[0]; } }
-
-		public void Dispose() { }
 	}
 }

@@ -14,16 +14,9 @@ namespace UnityEngine
 	{
 		[SerializeField] bool m_Orthographic = true;
 		[SerializeField] float m_OrthographicSize = 5f;
-		[SerializeField] float m_Depth;
-		[SerializeField] Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public float depth { get { return m_Depth; } set { m_Depth = value; } }
-		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		// The enabled camera on the first active object tagged "MainCamera".
 		public static Camera main
@@ -64,8 +57,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-
 		internal virtual bool Raycast(Vector3 origin, Vector3 direction, out float distance)
 		{
 			distance = 0f;
@@ -80,18 +71,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 h = m_Size * 0.5f;
-				Bounds b = new Bounds(transform.TransformPoint(m_Center), Vector3.zero);
-				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(m_Center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
-				return b;
-			}
-		}
 
 		// Slab test in the box's local space; the ray parameter is the same in both spaces.
 		internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance)
@@ -203,25 +182,17 @@ namespace UnityEngine
 	{
 		[SerializeField] Texture2D m_Texture;
 		[SerializeField] Rect m_Rect;
-		[SerializeField] Vector2 m_Pivot;
-		[SerializeField] float m_PixelsPerUnit = 100f;
 
 		Sprite() { }
 
 		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
-		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			Sprite s = new Sprite();
 			s.m_Texture = texture;
 			s.m_Rect = rect;
-			s.m_Pivot = pivot;
-			s.m_PixelsPerUnit = pixelsPerUnit;
 			return s;
 		}
 	}
@@ -251,24 +222,17 @@ namespace UnityEngine
 			if (propertyName == "_MainTex") m_MainTexture = texture;
 			else m_Textures[propertyName.GetHashCode()] = texture;
 		}
-		public Texture GetTexture(int nameID)
-		{
-			Texture t;
-			return m_Textures.TryGetValue(nameID, out t) ? t : null;
-		}
 	}
 
 	public class Renderer : Component
 	{
 		[SerializeField] internal bool m_Enabled = true;
 		[SerializeField] int m_SortingOrder;
-		[SerializeField] string m_SortingLayerName = "Default";
 		[SerializeField] Material m_SharedMaterial;
 		Material m_Instance;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
 
 		// As in Unity, reading material gives this renderer its own copy of the shared material.
 		public Material material
@@ -284,8 +248,6 @@ namespace UnityEngine
 			}
 			set { m_Instance = value; m_SharedMaterial = value; }
 		}
-
-		public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; m_Instance = null; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -304,12 +266,10 @@ namespace UnityEngine
 		[SerializeField] string m_Text = "";
 		[SerializeField] Color m_Color = Color.white;
 		[SerializeField] float m_CharacterSize = 1f;
-		[SerializeField] int m_FontSize;
 
 		public string text { get { return m_Text; } set { m_Text = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
 		public float characterSize { get { return m_CharacterSize; } set { m_CharacterSize = value; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 	}
 
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
@@ -329,12 +289,8 @@ namespace UnityEngine
 	public sealed class CanvasGroup : Component
 	{
 		[SerializeField] float m_Alpha = 1f;
-		[SerializeField] bool m_Interactable = true;
-		[SerializeField] bool m_BlocksRaycasts = true;
 
 		public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
 	}
 
 	public sealed class AudioClip : Object
@@ -366,14 +322,12 @@ namespace UnityEngine
 		[SerializeField] AudioClip m_Clip;
 		[SerializeField] float m_Volume = 1f;
 		[SerializeField] bool m_Loop;
-		[SerializeField] bool m_Mute;
 		bool m_Playing;
 		float m_Time;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public bool isPlaying { get { return m_Playing; } }
 		public float time { get { return m_Time; } }
 
@@ -430,7 +384,6 @@ namespace UnityEngine
 
 		public float length { get { return m_Length; } }
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public bool legacy { get { return true; } set { } }
 	}
 
 	public sealed class AnimationState : TrackedReference
@@ -528,8 +481,6 @@ namespace UnityEngine
 			return s == null ? null : s.m_Clip;
 		}
 
-		public int GetClipCount() { return m_Clips.Count; }
-
 		public AnimationState this[string name]
 		{
 			get
@@ -625,7 +576,6 @@ namespace UnityEngine
 		public float inTangent;
 		public float outTangent;
 
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
@@ -639,22 +589,10 @@ namespace UnityEngine
 
 		public AnimationCurve() : this(new Keyframe[0]) { }
 
-		public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } set { m_Keys = (Keyframe[])value.Clone(); Sort(); } }
 		public int length { get { return m_Keys.Length; } }
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
 
 		void Sort() { Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-		public int AddKey(Keyframe key)
-		{
-			List<Keyframe> list = new List<Keyframe>(m_Keys);
-			list.Add(key);
-			m_Keys = list.ToArray();
-			Sort();
-			return Array.IndexOf(m_Keys, key);
-		}
 
 		public float Evaluate(float time)
 		{
@@ -678,34 +616,20 @@ namespace UnityEngine
 			float s = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
 		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
 	}
 
 	public class TextAsset : Object
 	{
 		[SerializeField] string m_Text;
-		[SerializeField] byte[] m_Bytes;
 
 		public TextAsset() : this("") { }
 
 		public TextAsset(string text)
 		{
 			m_Text = text ?? "";
-			m_Bytes = Encoding.UTF8.GetBytes(m_Text);
-		}
-
-		internal TextAsset(string text, byte[] bytes)
-		{
-			m_Text = text;
-			m_Bytes = bytes;
 		}
 
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return m_Bytes; } }
 
 		public override string ToString() { return m_Text; }
 	}

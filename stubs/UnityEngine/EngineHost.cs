@@ -43,7 +43,6 @@ namespace UnityEngine
 		internal static double s_Time;
 		internal static bool s_InFrame;
 		static bool s_EndOfFramePhase;
-		internal static int s_LoadedLevel = -1;
 		internal static string s_LoadedLevelName = "";
 		internal static string s_PersistentPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 
@@ -97,7 +96,6 @@ namespace UnityEngine
 			s_Time = 0;
 			s_InFrame = false;
 			s_EndOfFramePhase = false;
-			s_LoadedLevel = -1;
 			s_LoadedLevelName = "";
 			s_MousePos = s_PrevMousePos = s_MouseDelta = Vector3.zero;
 			s_Held = s_PrevHeld = s_Down = s_Up = false;
@@ -107,7 +105,6 @@ namespace UnityEngine
 			QuitRequested = false;
 			Debug.s_Logger.logEnabled = true;
 			Application.s_TargetFrameRate = -1;
-			EventSystem.s_Current = null;
 			s_PersistentPath = persistentDataPath;
 			Directory.CreateDirectory(persistentDataPath);
 			PlayerPrefs.Reload();
@@ -137,9 +134,6 @@ namespace UnityEngine
 
 		/// <summary>A new, empty prefab asset root named name (children parented to it are part of the asset).</summary>
 		public static GameObject NewPrefab(string name) { return AsPrefab(new GameObject(name)); }
-
-		/// <summary>Turns go's hierarchy into a prefab asset (see AsPrefab).</summary>
-		public static GameObject MakePrefab(GameObject go) { return AsPrefab(go); }
 
 		/// <summary>Runs build with Awake/OnEnable held back until it returns (as a scene builder is run).</summary>
 		public static void Build(Action build)
@@ -235,7 +229,7 @@ namespace UnityEngine
 		/// <summary>Input.GetAxis(name) answers v from now on. Without it "Mouse X"/"Mouse Y" follow the pointer's movement.</summary>
 		public static void SetAxis(string name, float v) { s_Axes[name] = v; }
 
-		/// <summary>A UI click on go: pointer down, up and click handlers, each bubbling to the parents as the EventSystem does.</summary>
+		/// <summary>A UI click on go: the click handlers, bubbling to the parents as the EventSystem does.</summary>
 		public static void Click(GameObject go)
 		{
 			if (Object.IsNull(go) || !go.activeInHierarchy)
@@ -243,13 +237,7 @@ namespace UnityEngine
 				Write("Click: " + (Object.IsNull(go) ? "(none)" : go.name) + " is not active");
 				return;
 			}
-			PointerEventData data = new PointerEventData(EventSystem.current);
-			data.position = s_MousePos;
-			data.pressPosition = s_MousePos;
-			data.clickCount = 1;
-			data.pointerPress = go;
-			ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(data));
-			ExecuteHierarchy<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+			PointerEventData data = new PointerEventData();
 			ExecuteHierarchy<IPointerClickHandler>(go, h => h.OnPointerClick(data));
 		}
 
@@ -283,13 +271,6 @@ namespace UnityEngine
 				}
 			}
 			return best;
-		}
-
-		/// <summary>OnApplicationPause(paused) on every active script.</summary>
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (mb.m_Awoken && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) CallMessage(mb, "OnApplicationPause", paused);
 		}
 
 		/// <summary>Live scene objects (not destroyed, not prefab assets), in creation order.</summary>
@@ -376,7 +357,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static IEnumerable<Object> FindObjects(Type type, bool firstOnly)
+		internal static IEnumerable<Object> FindObjects(Type type)
 		{
 			foreach (GameObject go in LiveObjects())
 			{
@@ -487,11 +468,10 @@ namespace UnityEngine
 			return found;
 		}
 
-		static object Invoke(MethodInfo m, object target, object[] args, out bool threw)
+		static object Invoke(MethodInfo m, object target, object[] args)
 		{
-			threw = false;
 			try { return m.Invoke(target, args); }
-			catch (Exception e) { threw = true; LogException(e); return null; }
+			catch (Exception e) { LogException(e); return null; }
 		}
 
 		/// <summary>Calls a parameterless message; false when target has no such method.</summary>
@@ -499,8 +479,7 @@ namespace UnityEngine
 		{
 			MethodInfo m = FindMethod(target.GetType(), name, 0);
 			if (m == null) return false;
-			bool threw;
-			object result = Invoke(m, target, null, out threw);
+			object result = Invoke(m, target, null);
 			if (name == "Start" && result is IEnumerator && target is MonoBehaviour) StartRoutine((MonoBehaviour)target, (IEnumerator)result, null);
 			return true;
 		}
@@ -517,9 +496,8 @@ namespace UnityEngine
 			result = null;
 			MethodInfo m1 = FindMethod(target.GetType(), name, 1);
 			MethodInfo m0 = FindMethod(target.GetType(), name, 0);
-			bool threw;
-			if (m1 != null && (arg != null || m0 == null)) { result = Invoke(m1, target, new object[] { arg }, out threw); return true; }
-			if (m0 != null) { result = Invoke(m0, target, null, out threw); return true; }
+			if (m1 != null && (arg != null || m0 == null)) { result = Invoke(m1, target, new object[] { arg }); return true; }
+			if (m0 != null) { result = Invoke(m0, target, null); return true; }
 			return false;
 		}
 
@@ -528,7 +506,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (!mb.m_Started || mb.m_Destroyed || !mb.m_Enabled || !mb.m_GameObject.activeInHierarchy) continue;
-				if (FindMethod(mb.GetType(), name, 0) == null) continue;
 				CallMessage(mb, name);
 			}
 		}
@@ -742,51 +719,30 @@ namespace UnityEngine
 			internal MonoBehaviour owner;
 			internal string method;
 			internal double due;
-			internal float rate;
 			internal int frame;
-			internal bool cancelled;
+			internal bool done;
 		}
 
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time)
 		{
 			if (FindMethod(mb.GetType(), method, 0) == null)
 			{
 				Write("Error: Trying to Invoke method: " + mb.GetType().Name + "." + method + " couldn't be called.");
 				return;
 			}
-			s_Invokes.Add(new InvokeEntry { owner = mb, method = method, due = s_Time + Math.Max(0f, time), rate = rate, frame = s_Frame });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour mb, string method)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-				if (ReferenceEquals(e.owner, mb) && (method == null || e.method == method)) e.cancelled = true;
-			s_Invokes.RemoveAll(e => e.cancelled);
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-				if (!e.cancelled && ReferenceEquals(e.owner, mb) && (method == null || e.method == method)) return true;
-			return false;
+			s_Invokes.Add(new InvokeEntry { owner = mb, method = method, due = s_Time + Math.Max(0f, time), frame = s_Frame });
 		}
 
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in s_Invokes.ToArray())
 			{
-				if (e.cancelled) continue;
-				if (e.owner.m_Destroyed) { e.cancelled = true; continue; }
+				if (e.owner.m_Destroyed) { e.done = true; continue; }
 				if (s_Frame <= e.frame || s_Time < e.due - 1e-6) continue;
-				if (e.rate > 0f)
-				{
-					e.due += e.rate;
-					e.frame = s_Frame;
-				}
-				else e.cancelled = true;
+				e.done = true;
 				CallMessage(e.owner, e.method);
 			}
-			s_Invokes.RemoveAll(e => e.cancelled);
+			s_Invokes.RemoveAll(e => e.done);
 		}
 
 		// ---------------------------------------------------------------- Destroy
@@ -887,7 +843,7 @@ namespace UnityEngine
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 			s_Tickers.RemoveAll(c => c.m_Destroyed);
 			s_Routines.RemoveAll(r => r.done || r.owner.m_Destroyed);
-			s_Invokes.RemoveAll(e => e.cancelled || e.owner.m_Destroyed);
+			s_Invokes.RemoveAll(e => e.done || e.owner.m_Destroyed);
 		}
 
 		// ---------------------------------------------------------------- scenes
@@ -937,7 +893,6 @@ namespace UnityEngine
 				if (!go.m_Prefab && ReferenceEquals(go.m_Transform.m_Parent, null) && !go.m_DontDestroy
 					&& (go.hideFlags & HideFlags.DontSave) != HideFlags.DontSave) roots.Add(go);
 			foreach (GameObject go in roots) DestroyNow(go);
-			s_LoadedLevel = index;
 			s_LoadedLevelName = s_Scenes[index].Key;
 			s_DeferDepth++;
 			try { s_Scenes[index].Value(); }
@@ -957,7 +912,7 @@ namespace UnityEngine
 			{
 				string file = Path.Combine(ResourcesFolder, path + ext);
 				if (!File.Exists(file)) continue;
-				TextAsset ta = new TextAsset(File.ReadAllText(file), File.ReadAllBytes(file));
+				TextAsset ta = new TextAsset(File.ReadAllText(file));
 				ta.name = Path.GetFileName(path);
 				s_FileAssets[path] = ta;
 				return ta;

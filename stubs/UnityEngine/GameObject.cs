@@ -44,8 +44,6 @@ namespace UnityEngine
 			set { m_Tag = value ?? "Untagged"; }
 		}
 
-		public bool CompareTag(string tag) { return m_Tag == tag; }
-
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
 		// Active chain up to the root, ignoring whether this is a prefab asset.
@@ -136,17 +134,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_Transform; !ReferenceEquals(t, null); t = t.m_Parent)
-			{
-				if (!t.m_GameObject.ActiveChain) continue;
-				T found = t.m_GameObject.GetComponent<T>();
-				if (found != null) return found;
-			}
-			return default(T);
-		}
-
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -201,8 +188,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();
@@ -225,8 +210,6 @@ namespace UnityEngine
 			set { m_GameObject.tag = value; }
 		}
 
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
@@ -234,7 +217,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): the value types Vector2, Vector3, Quaternion, Color, Color32, Rect, Bounds and the Mathf and Random helpers.
+// Stand-in for Unity (UnityEngine): the value types Vector2, Vector3, Quaternion, Color, Color32, Rect and the Mathf and Random helpers.
 using System;
 
 namespace UnityEngine
@@ -157,31 +157,12 @@ namespace UnityEngine
 			return m < 1e-6f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2.0 * Mathf.Rad2Deg);
-		}
-
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			float d = Dot(a, b);
-			if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return LerpUnclamped(a, b, t);
-			double th = Math.Acos(d);
-			double s = Math.Sin(th);
-			float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 		}
 
 		public Vector3 eulerAngles
@@ -296,48 +277,17 @@ namespace UnityEngine
 		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
-	public struct Bounds
-	{
-		public Vector3 center;
-		public Vector3 size;
-
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-
-		public Vector3 extents { get { return size * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-
-		public void Encapsulate(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			lo = new Vector3(Math.Min(lo.x, p.x), Math.Min(lo.y, p.y), Math.Min(lo.z, p.z));
-			hi = new Vector3(Math.Max(hi.x, p.x), Math.Max(hi.y, p.y), Math.Max(hi.z, p.z));
-			center = (lo + hi) * 0.5f;
-			size = hi - lo;
-		}
-	}
-
 	public struct Mathf
 	{
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public const float Rad2Deg = (float)(180.0 / Math.PI);
-		public const float Infinity = float.PositiveInfinity;
 		public const float Epsilon = float.Epsilon;
 
 		// Unity rounds halves to even (it uses Math.Round).
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
@@ -346,7 +296,6 @@ namespace UnityEngine
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -357,7 +306,6 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-		public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.17549435E-38f * 8f); }
 	}
 
 	public sealed class Random

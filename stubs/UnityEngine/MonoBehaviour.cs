@@ -35,19 +35,7 @@ namespace UnityEngine
 			EngineHost.StopRoutines(this, r => ReferenceEquals(r, routine.m_Run));
 		}
 
-		public void StopAllCoroutines() { EngineHost.StopRoutines(this, r => true); }
-
-		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
-
-		public void CancelInvoke() { EngineHost.CancelInvokes(this, null); }
-
-		public void CancelInvoke(string methodName) { EngineHost.CancelInvokes(this, methodName); }
-
-		public bool IsInvoking() { return EngineHost.IsInvoking(this, null); }
-
-		public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -2,7 +2,6 @@
 // Instantiate copies, as Unity's serializer does, the public and [SerializeField] instance fields (not [NonSerialized], not static)
 // of every component; runtime state kept in other fields starts fresh in the clone (field initializers run).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -58,8 +57,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID() { return m_Id; }
-
 		internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
 		public static bool operator ==(Object x, Object y)
@@ -93,8 +90,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t) { EngineHost.QueueDestroy(obj, t); }
 
-		public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -112,15 +107,8 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (Object o in EngineHost.FindObjects(type, true)) return o;
+			foreach (Object o in EngineHost.FindObjects(type)) return o;
 			return null;
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in EngineHost.FindObjects(typeof(T), false)) list.Add((T)o);
-			return list.ToArray();
 		}
 	}
 

@@ -1,12 +1,10 @@
-// Stand-in for Unity (UnityEngine): Transform and RectTransform — the hierarchy, sibling order, '/' path lookups and local/world position, rotation and scale.
+// Stand-in for Unity (UnityEngine): Transform and RectTransform — the hierarchy, '/' path lookups and local/world position, rotation and scale.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Vector3 m_LocalPosition;
@@ -81,28 +79,9 @@ namespace UnityEngine
 			return Divide(v, m_LocalScale);
 		}
 
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
 		internal static Vector3 Divide(Vector3 a, Vector3 b)
 		{
 			return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
-		}
-
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position = position + (relativeTo == Space.World ? translation : TransformDirection(translation));
-		}
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-			else rotation = q * rotation;
 		}
 
 		public Transform parent
@@ -157,13 +136,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; !ReferenceEquals(t, null); t = t.m_Parent)
-				if (ReferenceEquals(t, parent)) return true;
-			return false;
-		}
-
 		// A child name, or a '/' path of child names; inactive children are found too.
 		public Transform Find(string name)
 		{
@@ -182,35 +154,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string name) { return Find(name); }
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
-		}
-
-		public int GetSiblingIndex()
-		{
-			if (!ReferenceEquals(m_Parent, null)) return m_Parent.m_Children.IndexOf(this);
-			int i = 0;
-			foreach (GameObject go in EngineHost.LiveObjects())
-			{
-				if (ReferenceEquals(go, m_GameObject)) return i;
-				if (ReferenceEquals(go.m_Transform.m_Parent, null) && go.m_Prefab == m_GameObject.m_Prefab) i++;
-			}
-			return i;
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (ReferenceEquals(m_Parent, null)) return;
-			List<Transform> list = m_Parent.m_Children;
-			list.Remove(this);
-			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
@@ -245,9 +188,6 @@ namespace UnityEngine
 	public sealed class RectTransform : Transform
 	{
 		internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
-		internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-		internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
-		internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
 		internal RectTransform() { }
 
@@ -263,24 +203,12 @@ namespace UnityEngine
 			set { m_SizeDelta = value; }
 		}
 
-		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
-		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
-		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-
-		public Rect rect
-		{
-			get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); }
-		}
-
 		internal override void CopyFrom(Transform src)
 		{
 			base.CopyFrom(src);
 			RectTransform r = src as RectTransform;
 			if (r == null) return;
 			m_SizeDelta = r.m_SizeDelta;
-			m_AnchorMin = r.m_AnchorMin;
-			m_AnchorMax = r.m_AnchorMax;
-			m_Pivot = r.m_Pivot;
 		}
 	}
 }
