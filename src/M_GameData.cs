@@ -240,9 +240,11 @@ public static class M_GameData
 		return PlayerPrefs.GetInt(M_Functions.PreLevelInMap + mapIndex, 0);
 	}
 
+	/// <summary>The given map starts after the previous map's start plus the count passed in (the
+	/// previous map's level count): map 1 after 10, map 2 after 30.</summary>
 	public static void setPreLevelInMap(int mapIndex, int level)
 	{
-		PlayerPrefs.SetInt(M_Functions.PreLevelInMap + mapIndex, level);
+		PlayerPrefs.SetInt(M_Functions.PreLevelInMap + mapIndex, getPreLevelInMap(mapIndex - 1) + level);
 	}
 
 	/// <summary>

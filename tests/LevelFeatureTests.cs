@@ -24,7 +24,7 @@ public class LevelFeatureTests
         {
             HostHarness.Progress(lastLevel);
             M_GameData.CheckUnlockTools(); // as the wins up to lastLevel did
-            for (int m = 1; m <= map; m++) M_GameData.setPreLevelInMap(m, 10 + 20 * (m - 1));
+            for (int m = 1; m <= map; m++) M_GameData.setPreLevelInMap(m, m == 1 ? 10 : 20);
             M_GameData.setMapIndex(map);
             M_GameData.SetLockMap(map + 1);
             if (more != null) more();

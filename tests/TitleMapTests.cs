@@ -126,6 +126,11 @@ public class TitleMapTests
         Assert.Contains(Levels + "/Level(Clone)[9]/Level/BoneFollower/Text_Level = \"10\"", shows[2]);
         Assert.Equal(0, M_GameData.getMapIndex());
         Assert.Equal(2, M_GameData.GetLockMap());
+        // The third map numbers on from the first two (10 + 20 levels).
+        Progress(32);
+        M_GameData.SetLockMap(3);
+        o = Do(next, "wait 5", next, "wait 5", "show");
+        Assert.Contains(Levels + "/Level(Clone)[0]/Level/BoneFollower/Text_Level = \"31\"", o);
     }
 
     [Fact]
