@@ -38,6 +38,9 @@ public class TitleMapTests
         Assert.Contains("Toast(Clone)/Scaler/Text = \"Logout successed!\"", parts[1]);
         Assert.Contains("Canvas/Scaler/FBButton/Text", parts[1]);
         Assert.Equal("", M_GameData.GetFBID());
+        // The avatar request fails (no network) yet hands back a placeholder, kept as <FBID>.png.
+        Assert.DoesNotContain("Exception", o);
+        Assert.Single(System.IO.Directory.GetFiles(UnityEngine.Application.persistentDataPath, "*.png"));
     }
 
     [Fact]

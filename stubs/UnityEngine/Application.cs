@@ -209,11 +209,12 @@ namespace UnityEngine
 		}
 	}
 
-	// There is no network here: every request fails at once.
+	// There is no network here: every request fails at once and, as Unity's does on a failed
+	// request, still hands back a small blank placeholder texture.
 	public sealed class WWW
 	{
 		public WWW(string url) { }
 
-		public Texture2D texture { get { return null; } }
+		public Texture2D texture { get { return new Texture2D(8, 8); } }
 	}
 }
