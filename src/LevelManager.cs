@@ -439,7 +439,7 @@ public class LevelManager : MonoBehaviour {
 			}
 			else if(type==10)
 				size=0.7f;
-			Sprite sprite=m_Needs!=null&&type<m_Needs.Length?m_Needs[type]:null;
+			Sprite sprite=type<m_Needs.Length?m_Needs[type]:null;
 			m_UIHeadManager.ResetCondition(i+1,sprite,Vector2.one*size,rotation,m_needCounts[i],0);
 		}
 		m_UIHeadManager.SetCollectionsPos(isMod_CollegeSkill);
@@ -452,8 +452,7 @@ public class LevelManager : MonoBehaviour {
 		if(M_GameData.isChallengeMod)
 			m_UIHeadManager.initChallengeMod(m_ChallengeScore);
 		UpdateCollectionRate();
-		if(m_LevelTarget!=null)
-			Instantiate(m_LevelTarget,Vector2.zero,Quaternion.identity);
+		Instantiate(m_LevelTarget,Vector2.zero,Quaternion.identity);
 	}
 
 	#region 步数和分数
@@ -472,7 +471,7 @@ public class LevelManager : MonoBehaviour {
 		if(m_UIHeadManager!=null)
 			m_UIHeadManager.changeStep(m_steps);
 		// Five moves left: the hero comes on to warn the player.
-		if(m_steps==5&&!M_GamePlay.Instance.isHarvest&&m_UIHeadManager!=null&&m_UIHeadManager.m_Hero!=null)
+		if(m_steps==5&&!M_GamePlay.Instance.isHarvest&&m_UIHeadManager!=null)
 		{
 			GameObject hero=(GameObject)Instantiate(m_UIHeadManager.m_Hero,m_UIHeadManager.m_Hero.transform.position,Quaternion.identity);
 			m_hero=hero.GetComponent<HeroManager>();
@@ -676,29 +675,14 @@ public class LevelManager : MonoBehaviour {
 
 	public void StartPrepareHarvest()
 	{
-		if(m_HarvestHero==null)
-		{
-			StartHarvest();
-			return;
-		}
 		GameObject hero=(GameObject)Instantiate(m_HarvestHero,Vector2.zero,Quaternion.identity);
 		m_harvestHero=hero.GetComponent<Hero_HarvestManager>();
 		hero.GetComponent<SkeletonAnimation>().state.SetAnimation(0,"ruchang",false);
 	}
 
-	private void StartHarvest()
-	{
-		M_GamePlay.Instance.isHarvest=true;
-		ResetRate();
-		M_GamePlay.Instance.m_gameState=M_GameState.playing;
-	}
-
 	public void HarvestEnd()
 	{
-		if(m_harvestHero!=null)
-			m_harvestHero.HarvestEnd();
-		else
-			M_GamePlay.Instance.StartPopupVictory();
+		m_harvestHero.HarvestEnd();
 	}
 
 	public void restartLevel()
@@ -717,8 +701,6 @@ public class LevelManager : MonoBehaviour {
 	public void createEdgeAndShadow()
 	{
 		StartCoroutine(initBoardObjects());
-		if(m_Edge==null)
-			return;
 		Transform board=M_GamePlay.Instance.transform;
 		float unit=M_GamePlay.Instance.UnitScale;
 		Vector2[] sides=new Vector2[]{Vector2.left,Vector2.right,Vector2.up,Vector2.down};
@@ -769,29 +751,23 @@ public class LevelManager : MonoBehaviour {
 		yield return null;
 		Transform board=M_GamePlay.Instance.transform;
 		float unit=M_GamePlay.Instance.UnitScale;
-		if(m_GoldKey!=null)
+		foreach(int[] v in m_KeyInfos)
 		{
-			foreach(int[] v in m_KeyInfos)
-			{
-				Vector2 pos=new Vector2(v[1]/2f,v[2]/2f);
-				GameObject key=(GameObject)Instantiate(m_GoldKey,Vector3.zero,Quaternion.Euler(0,0,v[3]));
-				key.transform.parent=board;
-				key.transform.localPosition=(pos-Vector2.one*4)*unit;
-				key.GetComponent<GoldKeyManager>().setKeyPosition(v[0]==0,pos);
-				m_GoldKeys.Add(key.GetComponent<GoldKeyManager>());
-			}
+			Vector2 pos=new Vector2(v[1]/2f,v[2]/2f);
+			GameObject key=(GameObject)Instantiate(m_GoldKey,Vector3.zero,Quaternion.Euler(0,0,v[3]));
+			key.transform.parent=board;
+			key.transform.localPosition=(pos-Vector2.one*4)*unit;
+			key.GetComponent<GoldKeyManager>().setKeyPosition(v[0]==0,pos);
+			m_GoldKeys.Add(key.GetComponent<GoldKeyManager>());
 		}
-		if(m_PendItem!=null)
+		foreach(Vector2 pos in m_SunPoses)
 		{
-			foreach(Vector2 pos in m_SunPoses)
-			{
-				GameObject sun=(GameObject)Instantiate(m_PendItem,Vector3.zero,Quaternion.identity);
-				sun.transform.parent=board;
-				sun.transform.localPosition=(pos+Vector2.one*0.5f-Vector2.one*4)*unit;
-				sun.GetComponent<PendItemManager>().setItemPosition(pos);
-				sun.GetComponent<SkeletonAnimation>().state.SetAnimation(0,"taiyang_ruchang",false);
-				m_Suns.Add(sun.GetComponent<PendItemManager>());
-			}
+			GameObject sun=(GameObject)Instantiate(m_PendItem,Vector3.zero,Quaternion.identity);
+			sun.transform.parent=board;
+			sun.transform.localPosition=(pos+Vector2.one*0.5f-Vector2.one*4)*unit;
+			sun.GetComponent<PendItemManager>().setItemPosition(pos);
+			sun.GetComponent<SkeletonAnimation>().state.SetAnimation(0,"taiyang_ruchang",false);
+			m_Suns.Add(sun.GetComponent<PendItemManager>());
 		}
 	}
 	#endregion
@@ -1270,7 +1246,7 @@ public class LevelManager : MonoBehaviour {
 	#region 引导
 	public void StartGuide()
 	{
-		if(m_guideIndex>=m_Guides.Count||m_GuideCanvas==null)
+		if(m_guideIndex>=m_Guides.Count)
 			return;
 		M_GuideInfo info=(M_GuideInfo)m_Guides[m_guideIndex];
 		isGuiding=true;

@@ -23,7 +23,7 @@ public static class M_GameData
 	public static bool isModGrow = false;
 	public static bool IsfirstSpecialOfferShow = true;
 	public static bool[] m_PreItemUse = new bool[4];
-	static int LoadingIndex = 100;
+	static int LoadingIndex = M_Functions.RandomLoading;
 
 	//Hearts: at most 5, one comes back every 30 minutes
 	const int MaxHeart = 5;

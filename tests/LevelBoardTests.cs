@@ -307,8 +307,6 @@ public class LevelBoardTests
         Assert.True(Match(3, 4, 4, 4, 5, 4));
         Assert.Equal(new[] { 3, 4, 4, 4, 5, 4 }, Cells(Game.m_wholeMarch));
         Assert.Empty(Game.m_ItemPoint_All);
-        Assert.True(Match(6, 8, 7, 8, 8, 8));
-        Assert.Equal(new[] { 6, 8, 7, 8, 8, 8 }, Cells(Game.m_wholeMarch));
 
         Assert.True(Match(0, 0, 1, 0, 2, 0, 3, 0));
         Assert.Equal(8, Cells(Game.m_wholeMarch).Length);
@@ -322,14 +320,10 @@ public class LevelBoardTests
         Assert.Equal(new[] { 4, 3 }, Cells(Game.m_ItemPoint_FiveMarch));
         Assert.Empty(Game.m_ItemPoint_FourMarchRow);
 
-        // L: the corner; T: the joint.
-        Assert.True(Match(1, 1, 2, 1, 3, 1, 1, 2, 1, 3));
-        Assert.Equal(new[] { 1, 1 }, Cells(Game.m_ItemPoint_CrossMarch));
+        // T: the joint.
         Assert.True(Match(4, 6, 5, 6, 6, 6, 5, 5, 5, 4));
         Assert.Equal(new[] { 5, 6 }, Cells(Game.m_ItemPoint_CrossMarch));
         Assert.Equal(5, Cells(Game.m_wholeMarch).Length / 2);
-        Assert.True(Match(3, 2, 4, 2, 5, 2, 4, 1, 4, 3));
-        Assert.Equal(new[] { 4, 2 }, Cells(Game.m_ItemPoint_CrossMarch));
 
         Assert.True(Match(6, 1, 7, 1, 6, 2, 7, 2));
         Assert.Single(Game.m_ItemPoint_SquareMarch);

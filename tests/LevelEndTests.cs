@@ -159,6 +159,18 @@ public class LevelEndTests
         Assert.NotNull(GameObject.Find("BuyMoves(Clone)"));
         Assert.Equal(20, M_GameData.GetPlayerGold());
         Assert.Equal("0", LevelPlayTests.HeadText("StepOrTime/Step_Text"));
+        // After the last revive no more moves are offered: the fail popup opens.
+        var lm = LevelManager.Instance;
+        M_GameData.AddPlayerGold(80 * 31);
+        for (int revive = lm.ReviveTime; revive < M_Functions.MaxReviveTime; revive++)
+        {
+            Do("click " + Buy + "/Background_Level/PlayOn", "wait 1");
+            while (lm.getSteps() > 0)
+                lm.moveOnce();
+            EngineHost.RunSeconds(2);
+        }
+        Assert.Null(GameObject.Find("BuyMoves(Clone)"));
+        Assert.NotNull(GameObject.Find("PopupCanvas_Fail(Clone)"));
     }
 
     [Fact]

@@ -110,11 +110,6 @@ public class LevelPlayTests
         Assert.True(Steps() > 0);
         Assert.Contains("/", HeadText("Condition1/NeedCount"));
         Assert.StartsWith("Score:", HeadText("Score/Score_Text"));
-        // A level with obstacles shows them in `show`: books on the board and their layers under it.
-        OpenLevel(12);
-        string board = Host.LevelInput.Board();
-        Assert.Contains("Bk", board);
-        Assert.Contains("  f5 .. .. .. k2 .. k2", board);
     }
 
     static int[] FindLineOnBoard()

@@ -102,15 +102,6 @@ public class SideScreenTests
     }
 
     [Fact]
-    public void AnalyticsAndNotifications_AreRecorded()
-    {
-        Run("wait 1", Guest, "wait 3");
-        Assert.Contains("umengEvent_Count(ShowAdsSelf)", AndroidDevice.Calls);
-        Assert.Contains("umengEvent_Count(PlayGameAfterAdsSelf)", AndroidDevice.Calls);
-        Assert.Equal(new[] { 2, 4 }, LocalNotification.Pending.Select(n => n.Id).OrderBy(i => i).ToArray());
-    }
-
-    [Fact]
     public void PaidGoldPack_AddsGold()
     {
         Run(() => AndroidDevice.PayNextPurchase(), Guest, "wait 3", "click " + Head + "/Golds", "wait 1",

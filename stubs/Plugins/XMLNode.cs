@@ -5,14 +5,6 @@ public class XMLNode
 {
 	private XmlNode m_node;
 
-	/// <summary>The root element of an XML text.</summary>
-	public XMLNode(string xml)
-	{
-		XmlDocument doc = new XmlDocument();
-		doc.LoadXml(xml);
-		m_node = doc.DocumentElement;
-	}
-
 	/// <summary>
 	/// The value at an XPath relative to this node ("level/steps", "@id", "item[2]/@count"): the text of an element,
 	/// the value of an attribute; null if nothing is there.

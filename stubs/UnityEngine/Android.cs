@@ -5,15 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public virtual void Call(string methodName, params object[] args) { }
 
 		public virtual ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
 
 		public virtual FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-
-		public virtual void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

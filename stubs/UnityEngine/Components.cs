@@ -199,29 +199,17 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] Texture m_MainTexture;
 		readonly Dictionary<int, Texture> m_Textures = new Dictionary<int, Texture>();
 
 		public Material(Material source)
 		{
 			m_Name = source.m_Name;
-			m_Color = source.m_Color;
-			m_MainTexture = source.m_MainTexture;
 			foreach (KeyValuePair<int, Texture> p in source.m_Textures) m_Textures[p.Key] = p.Value;
 		}
 
 		internal Material() { }
 
-		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public Texture mainTexture { get { return m_MainTexture; } set { m_MainTexture = value; } }
-
 		public void SetTexture(int nameID, Texture texture) { m_Textures[nameID] = texture; }
-		public void SetTexture(string propertyName, Texture texture)
-		{
-			if (propertyName == "_MainTex") m_MainTexture = texture;
-			else m_Textures[propertyName.GetHashCode()] = texture;
-		}
 	}
 
 	public class Renderer : Component
@@ -304,7 +292,6 @@ namespace UnityEngine
 		public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
 		public int samples { get { return m_Samples; } }
 		public int channels { get { return m_Channels; } }
-		public int frequency { get { return m_Frequency; } }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{

@@ -1,8 +1,8 @@
 // Stand-in for Unity (UnityEngine): EngineHost, the player loop that the host drives in place of Unity's player —
-// scenes and assets, frames on a fixed 1/40 s clock, the life-cycle messages, coroutines, Invoke, Destroy, input and clicks.
+// scenes and assets, frames on a fixed 1/40 s clock, the life-cycle messages, coroutines, Destroy, input and clicks.
 //
 // Frame order: posted device callbacks, Start (for behaviours not yet started, also those made during the last frame),
-// Update, due Invokes, coroutines (null / WaitForSeconds / Coroutine / AsyncOperation), Animation and AudioSource clocks,
+// Update, coroutines (null / WaitForSeconds / Coroutine / AsyncOperation), Animation and AudioSource clocks,
 // LateUpdate, WaitForEndOfFrame coroutines, Destroy, then a scene load asked for during the frame.
 // A scene load destroys every root object not kept by DontDestroyOnLoad (or HideFlags.DontSave), then runs the scene's builder.
 // Objects a scene builder (or Instantiate) makes get Awake/OnEnable after the builder (or the clone) is complete, so the
@@ -28,7 +28,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<Component> s_Tickers = new List<Component>();
 		static readonly List<Routine> s_Routines = new List<Routine>();
-		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, double>> s_TimedDestroys = new List<KeyValuePair<Object, double>>();
 		static readonly List<MonoBehaviour> s_PendingAwake = new List<MonoBehaviour>();
@@ -81,7 +80,6 @@ namespace UnityEngine
 			s_Behaviours.Clear();
 			s_Tickers.Clear();
 			s_Routines.Clear();
-			s_Invokes.Clear();
 			s_DestroyQueue.Clear();
 			s_TimedDestroys.Clear();
 			s_PendingAwake.Clear();
@@ -164,7 +162,6 @@ namespace UnityEngine
 				foreach (PendingAsync p in s_AsyncLoads) if (p.frame < s_Frame) p.op.m_Progress = 0.9f;
 				RunStarts();
 				RunMessage("Update");
-				RunInvokes();
 				RunRoutines(false);
 				RunTickers();
 				RunMessage("LateUpdate");
@@ -582,7 +579,6 @@ namespace UnityEngine
 		internal sealed class Routine
 		{
 			internal MonoBehaviour owner;
-			internal IEnumerator root;
 			internal string method;
 			internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 			internal int kind;
@@ -606,7 +602,7 @@ namespace UnityEngine
 				Write("Error: Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Routine r = new Routine { owner = mb, root = routine, method = method };
+			Routine r = new Routine { owner = mb, method = method };
 			r.stack.Push(routine);
 			s_Routines.Add(r);
 			Coroutine handle = new Coroutine(r);
@@ -712,39 +708,6 @@ namespace UnityEngine
 				}
 		}
 
-		// ---------------------------------------------------------------- Invoke
-
-		sealed class InvokeEntry
-		{
-			internal MonoBehaviour owner;
-			internal string method;
-			internal double due;
-			internal int frame;
-			internal bool done;
-		}
-
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time)
-		{
-			if (FindMethod(mb.GetType(), method, 0) == null)
-			{
-				Write("Error: Trying to Invoke method: " + mb.GetType().Name + "." + method + " couldn't be called.");
-				return;
-			}
-			s_Invokes.Add(new InvokeEntry { owner = mb, method = method, due = s_Time + Math.Max(0f, time), frame = s_Frame });
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in s_Invokes.ToArray())
-			{
-				if (e.owner.m_Destroyed) { e.done = true; continue; }
-				if (s_Frame <= e.frame || s_Time < e.due - 1e-6) continue;
-				e.done = true;
-				CallMessage(e.owner, e.method);
-			}
-			s_Invokes.RemoveAll(e => e.done);
-		}
-
 		// ---------------------------------------------------------------- Destroy
 
 		internal static void QueueDestroy(Object obj, float t)
@@ -843,7 +806,6 @@ namespace UnityEngine
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 			s_Tickers.RemoveAll(c => c.m_Destroyed);
 			s_Routines.RemoveAll(r => r.done || r.owner.m_Destroyed);
-			s_Invokes.RemoveAll(e => e.done || e.owner.m_Destroyed);
 		}
 
 		// ---------------------------------------------------------------- scenes

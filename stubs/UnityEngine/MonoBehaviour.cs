@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): MonoBehaviour with coroutines and Invoke, and the yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation).
+// Stand-in for Unity (UnityEngine): MonoBehaviour with coroutines, and the yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,16 +26,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { EngineHost.StopRoutines(this, r => r.method == methodName); }
-
-		public void StopCoroutine(IEnumerator routine) { EngineHost.StopRoutines(this, r => ReferenceEquals(r.root, routine)); }
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine == null) return;
-			EngineHost.StopRoutines(this, r => ReferenceEquals(r, routine.m_Run));
-		}
-
-		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -65,7 +55,6 @@ namespace UnityEngine
 		internal float m_Progress;
 		internal AsyncOperation() { }
 
-		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Progress; } }
 	}
 }
