@@ -439,7 +439,7 @@ public class LevelManager : MonoBehaviour {
 			}
 			else if(type==10)
 				size=0.7f;
-			Sprite sprite=type<m_Needs.Length?m_Needs[type]:null;
+			Sprite sprite=m_Needs[type];
 			m_UIHeadManager.ResetCondition(i+1,sprite,Vector2.one*size,rotation,m_needCounts[i],0);
 		}
 		m_UIHeadManager.SetCollectionsPos(isMod_CollegeSkill);

@@ -72,6 +72,11 @@ public class TitleMapTests
         Assert.Contains(Popup + "/Goals/Goal1/Text_Count = \"12\"", o);
         Assert.Contains(Popup + "/Goals/Goal2/Text_Count = \"12\"", o);
         Assert.DoesNotContain("Goal3/Text_Count", o);
+
+        // level 17's goal is a dragon egg, the last goal icon (CIN type 13)
+        o = Run(() => { Progress(17); M_GameData.setPreLevelInMap(1, 10); M_GameData.setMapIndex(1); }, Guest, "wait 3",
+            "click " + Levels + "/Level(Clone)[6]", "wait 1", "show " + Popup + "/Goals");
+        Assert.Contains(Popup + "/Goals/Goal1/Text_Count = \"1\"", o);
     }
 
     [Fact]

@@ -71,7 +71,7 @@ namespace Host.Scenes
             var lmGo = new GameObject("LevelManager");
             var lm = lmGo.AddComponent<LevelManager>();
             lm.m_Items = tiles;
-            lm.m_Needs = Sprites("need_", 13);
+            lm.m_Needs = Sprites("need_", 14);
             lm.m_BossBlood = LevelPopups.BossBlood().transform;
             lm.m_HarvestHero = LevelPopups.HarvestHero();
             lm.m_GuideCanvas = LevelPopups.Guide();

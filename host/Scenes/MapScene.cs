@@ -26,10 +26,8 @@ namespace Host.Scenes
 
             // ---- shared resources
             var source = new GameObject("MapSource").AddComponent<MapSource>();
-            // Goal icons indexed by the level file's CIN type (the Collections values 1..12).
-            var goals = new Sprite[13];
-            for (int i = 0; i < goals.Length; i++) goals[i] = Assets.Sprite("goal_" + (Collections)i);
-            source.m_collections = goals;
+            // Goal icons indexed by the level file's CIN type (0..13, 13 = dragon egg).
+            source.m_collections = Assets.Sprites("goal_", 14);
             source.m_LoadingCanvas = loading;
             MapSoundsObject();
 
