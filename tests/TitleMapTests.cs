@@ -67,11 +67,12 @@ public class TitleMapTests
     [Fact]
     public void TapOpenLevel_ShowsItsGoals()
     {
-        string o = Run(() => Progress(3), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1", "show");
+        string o = Run(() => Progress(3), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1", "show " + Popup);
         Assert.Contains(Popup + "/LevelInfo/Text_Level = \"Level 2\"", o);
         Assert.Contains(Popup + "/Goals/Goal1/Text_Count = \"12\"", o);
         Assert.Contains(Popup + "/Goals/Goal2/Text_Count = \"12\"", o);
         Assert.DoesNotContain("Goal3/Text_Count", o);
+        Assert.DoesNotContain(Popup + "/Goals/Image_Boss", o);
 
         // level 17's goal is a dragon egg, the last goal icon (CIN type 13)
         o = Run(() => { Progress(17); M_GameData.setPreLevelInMap(1, 10); M_GameData.setMapIndex(1); }, Guest, "wait 3",

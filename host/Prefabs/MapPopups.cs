@@ -12,7 +12,7 @@ namespace Host.Prefabs
     {
         /// <summary>PopupCanvas (PopupManager): Scaler/Scaler/Button_Close and Background_Level with
         /// Play, LevelInfo/Text_Level, Stars_lighting/Star1..3, Goals (paper Image) with Goal1..3
-        /// {Text_Count, Target}, Image_Boss, Image_Type, Text_GoalInfo, Line/Text_head, and
+        /// {Text_Count, Target}, Image_Boss (hidden), Image_Type, Text_GoalInfo, Line/Text_head, and
         /// PreItems/PreItems1..4 {Bottom/{Text, Image}, Item, Lock, Active}.</summary>
         public static GameObject LevelPopup(GameObject getMore, GameObject getMorePreItem)
         {
@@ -32,7 +32,7 @@ namespace Host.Prefabs
                     UI(g, "Target");
                     Label(g, "Text_Count", "", 0, -100);
                 }
-                UI(goals, "Image_Boss");
+                UI(goals, "Image_Boss").SetActive(false);
                 UI(goals, "Image_Type", 350, 200);
                 Label(goals, "Text_GoalInfo", "", 0, -200);
                 Label(UI(goals, "Line", 0, 200), "Text_head", "Goals");
