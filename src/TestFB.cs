@@ -27,7 +27,7 @@ public class TestFB : MonoBehaviour
         Texture2D m_tex = www.texture;
         yield return m_tex;
 
-        GetComponent<MeshRenderer>().material.SetTexture(0, m_tex);
+        GetComponent<MeshRenderer>().material.mainTexture = m_tex;
 
     }
 }

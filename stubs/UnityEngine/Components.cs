@@ -199,17 +199,15 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Dictionary<int, Texture> m_Textures = new Dictionary<int, Texture>();
+		public Texture mainTexture { get; set; }
 
 		public Material(Material source)
 		{
 			m_Name = source.m_Name;
-			foreach (KeyValuePair<int, Texture> p in source.m_Textures) m_Textures[p.Key] = p.Value;
+			mainTexture = source.mainTexture;
 		}
 
 		internal Material() { }
-
-		public void SetTexture(int nameID, Texture texture) { m_Textures[nameID] = texture; }
 	}
 
 	public class Renderer : Component
