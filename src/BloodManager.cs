@@ -48,6 +48,8 @@ public class BloodManager : MonoBehaviour {
 
 	// 执行添加血条动画的方法
 	public void _DoFill(){
+		if(m_Blood == null)
+			m_Blood = transform.FindChild("full").GetComponent<Image>();
 		m_Blood.enabled = true;
 	}
 }

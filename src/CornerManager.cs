@@ -30,7 +30,7 @@ public class CornerManager : MonoBehaviour {
         Transform corner = m_transform.FindChild("CornerText");
         corner.GetComponent<TextMesh>().text = power.ToString();
         Vector3 finalPos = new Vector3(-40, 56, -0.5f);
-        if (n < 10)
+        if (power < 10)
         {
             corner.GetComponent<TextMesh>().characterSize = 7;
             corner.localPosition = new Vector2(9.5f, -50);

@@ -12,8 +12,9 @@ public class EvaluateAnim : MonoBehaviour
 	void Start ()
 	{
 		m_aniamtion = GetComponent<SkeletonAnimation> ();
-		// Subscribed here and again on every startAnimaiton call, so state_End can fire more than
-		// once per finished animation.
+		// Taken off before it is added, here and in startAnimaiton, so state_End fires once per
+		// finished animation.
+		m_aniamtion.state.End -= new Spine.AnimationState.StartEndDelegate (state_End);
 		m_aniamtion.state.End += new Spine.AnimationState.StartEndDelegate (state_End);
 	}
 	
@@ -51,6 +52,7 @@ public class EvaluateAnim : MonoBehaviour
 		m_aniamtion = GetComponent<SkeletonAnimation> ();
 		// Plays once on track 1; looping is only started after the victory intro ends.
 		m_aniamtion.state.SetAnimation (1, Name, false);
+		m_aniamtion.state.End -= new Spine.AnimationState.StartEndDelegate (state_End);
 		m_aniamtion.state.End += new Spine.AnimationState.StartEndDelegate (state_End);
 	}
 

@@ -1286,7 +1286,7 @@ public class MoveEffectManager : MonoBehaviour
             m_sqaure.setState(M_SquareState.Normal);
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.CleanIce);
         }
-        // The ice effect is destroyed after 0.6 s.
+        // The ice effect goes back to the pool after 0.6 s.
         if (m_DeaDEffect != null)
         {
             StartCoroutine(destroyIceEffect(m_DeaDEffect, 0.6f));
@@ -1295,7 +1295,8 @@ public class MoveEffectManager : MonoBehaviour
     IEnumerator destroyIceEffect(GameObject m_ice, float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
-        Destroy(m_ice);
+        if (m_ice != null)
+            PoolMaster.GetInstance().DespawnItem(m_ice.transform);
     }
     /// <summary>
     /// Damages the boss at most once per call. Shield hits damage the shield block, and a cell
@@ -1652,7 +1653,7 @@ public class MoveEffectManager : MonoBehaviour
     /// </summary>
     public void convergeTo(GameObject m_item, Vector2 m_pos, Vector2 m_checkPos, bool IsNewItem, bool isFiveItem)//物体汇聚
     {
-        if (m_levelManager.isMod_Scorched && m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_B)
+        if (m_levelManager.isMod_Scorched && m_item != null && m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_B)
             checkSquare(m_checkPos, true);
         else
             checkSquare(m_checkPos);

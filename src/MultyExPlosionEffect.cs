@@ -24,8 +24,9 @@ public class MultyExPlosionEffect : MonoBehaviour
     void Start()
     {
         m_animation = GetComponent<SkeletonAnimation>();
-        // Subscribed once in Start; the setAnimation overloads add more End handlers on every
-        // call.
+        // Start and the setAnimation overloads each take off the End handler before adding it,
+        // so it is subscribed once whichever runs first.
+        m_animation.state.End -= new AnimationState.StartEndDelegate(state_End);
         m_animation.state.End +=new AnimationState.StartEndDelegate(state_End);
         m_animation.state.Event += state_Event;
     }
@@ -132,6 +133,7 @@ public class MultyExPlosionEffect : MonoBehaviour
     {
         m_animation = GetComponent<SkeletonAnimation>();
         m_animation.state.SetAnimation(1, m_action, false);
+        m_animation.state.End -= new AnimationState.StartEndDelegate(state_End);
         m_animation.state.End += new AnimationState.StartEndDelegate(state_End);
         if (m_action == new M_Functions.AniamtionAction().lighting_5)
         {
@@ -150,6 +152,7 @@ public class MultyExPlosionEffect : MonoBehaviour
 		this.m_LightingTargetPos = m_targetPos;
 		m_animation = GetComponent<SkeletonAnimation>();
 		m_animation.state.SetAnimation(1, m_action, false);
+        m_animation.state.End -= new AnimationState.StartEndDelegate(state_End);
         m_animation.state.End += new AnimationState.StartEndDelegate(state_End);
         if (m_action == new M_Functions.AniamtionAction().lighting_5)
         {
@@ -184,6 +187,7 @@ public class MultyExPlosionEffect : MonoBehaviour
             m_ani = new M_Functions.AniamtionAction().lighting_5;
         }
         m_animation.state.SetAnimation(1, m_ani, false);
+        m_animation.state.End -= new AnimationState.StartEndDelegate(state_End);
         m_animation.state.End += new AnimationState.StartEndDelegate(state_End);
         m_animation.timeScale = UnityEngine.Random.Range(0.9f, 1.1f) * 0.5f;
     }

@@ -244,8 +244,8 @@ public class ToolManager : MonoBehaviour
 
 	public void ReBackTool ()
 	{
-        // A sorting order of 0 is treated as unset and left as it is.
-        if (m_origLayer != 0)
+        // The order taken in Start is put back, 0 included; before Start there is nothing to put back.
+        if (m_renderer != null)
         {
             m_renderer.sortingOrder = m_origLayer;
         }

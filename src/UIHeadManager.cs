@@ -224,11 +224,10 @@ public class UIHeadManager : MonoBehaviour {
 	void Update () {
 		if(isChangeScore)
 		{
-			// The step is truncated to int, so a small gap at a high frame rate can add 0 per
-			// frame. The climb still ends because the overshoot check below clamps, and with
-			// changeCount spread over changeScoreTime (0.4s) a 400-point gain adds about 16 per
-			// 60fps frame.
-			int addScore=(int)(changeCount*Time.deltaTime/changeScoreTime);
+			// The step is truncated to int but is at least 1, so even a small gap at a high frame
+			// rate ends at the overshoot check below; with changeCount spread over changeScoreTime
+			// (0.4s) a 400-point gain adds about 16 per 60fps frame.
+			int addScore=Mathf.Max(1,(int)(changeCount*Time.deltaTime/changeScoreTime));
 			m_Scores+=addScore;
 			// Stops only on strict overshoot. A step landing exactly on newScores leaves
 			// isChangeScore true, so the bar keeps advancing until a later frame overshoots.
@@ -347,7 +346,8 @@ public class UIHeadManager : MonoBehaviour {
 
 	private void tryLightStars(int newScores)
 	{
-		if(lightStar<3)
+		// In challenge mode only the first star is shown, so no later call lights another.
+		if(lightStar<3&&!(M_GameData.isChallengeMod&&lightStar>0))
 		{
 			// Thresholds are compared in order, so they must rise from star 0 to star 2; a lower
 			// later threshold would wait behind a higher earlier one.

@@ -210,4 +210,27 @@ public class LevelEndTests
         Assert.False(lm.isGameOver);
         Assert.Equal(0, lm.getSteps());
     }
+
+    /// <summary>The header's score counts up to a gain of ten points; in a challenge only its one
+    /// shown star lights and is saved, however high a later score climbs.</summary>
+    [Fact]
+    public void HeaderScore_CountsUpASmallGain_AChallengeLightsOnlyItsOneStar()
+    {
+        M_GameData.isChallengeMod = true;
+        try
+        {
+            LevelPlayTests.OpenLevel(1);
+            var lm = LevelManager.Instance;
+            lm.StartCoroutine(lm.addScore(3000, Vector2.zero, 0));
+            EngineHost.RunSeconds(1);
+            Assert.Equal(1, M_GameData.getLevelStar(1));
+            lm.StartCoroutine(lm.addScore(10, Vector2.zero, 0));
+            EngineHost.RunSeconds(1);
+            Assert.Equal("Score:" + lm.m_scoreInLevel, LevelPlayTests.HeadText("Score/Score_Text"));
+            lm.StartCoroutine(lm.addScore(7000, Vector2.zero, 0));
+            EngineHost.RunSeconds(1);
+            Assert.Equal(1, M_GameData.getLevelStar(1));
+        }
+        finally { M_GameData.isChallengeMod = false; }
+    }
 }

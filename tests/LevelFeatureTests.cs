@@ -365,4 +365,27 @@ public class LevelFeatureTests
         Assert.Equal("MapSence", Application.loadedLevelName);
         Assert.Contains("HeadInMap/Scaler/Head/Heart/Heart_Image/Heart_Text = \"4\"", o);
     }
+
+    // ------------------------------------------------------------------ pooled effects
+
+    /// <summary>An intro played on a spawned board effect hands over to its loop and the effect
+    /// stays; the ice-break effect goes back to the pool once the ice has broken (level 4).</summary>
+    [Fact]
+    public void PooledEffects_AnIntroLoopsOn_TheIceBreakGoesBackToThePool()
+    {
+        LevelPlayTests.OpenLevel(4);
+        var fx = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, Vector3.zero, Quaternion.identity);
+        EngineHost.Frame();
+        fx.GetComponent<MultyExPlosionEffect>().setAnimation("L_ruchang");
+        EngineHost.RunSeconds(1);
+        Assert.True(fx != null);
+        Assert.Equal("L_xunhuan", fx.GetComponent<SkeletonAnimation>().state.GetCurrent(2).ToString());
+
+        int ice = M_GamePlay.Instance.FloorPool.Cast<SquareManager>().Count(f => f.isFrozen);
+        SwapAndSettle(BestSwap((cells, c) => cells.Count(p => M_GamePlay.Instance.FloorPool[p[0], p[1]].isFrozen)));
+        Assert.True(M_GamePlay.Instance.FloorPool.Cast<SquareManager>().Count(f => f.isFrozen) < ice);
+        var breaks = EngineHost.AllObjects.Where(g => g.name == "IceBreak(Clone)").ToList();
+        Assert.NotEmpty(breaks);
+        Assert.All(breaks, g => Assert.False(g.activeSelf));
+    }
 }
