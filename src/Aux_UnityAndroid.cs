@@ -204,6 +204,7 @@ public class Aux_UnityAndroid : MonoBehaviour
         if (Is4Ios)
         {
             MetaUnity.GetInstance().invokeMeta(1048578, MetaUnity.JsonStr("page", pageTime));
+            return true;
         }
         return call<bool>("showAdInter", pageTime);
     }
@@ -808,7 +809,7 @@ public class Aux_UnityAndroid : MonoBehaviour
                 _actionOk = delegate
                 {
                     M_GameData.SetIsPlayAds(false);
-                    GameObject t_shopUI = GameObject.FindGameObjectWithTag("Shop(Clone)");
+                    GameObject t_shopUI = GameObject.Find("Shop(Clone)");
                     if (t_shopUI != null)
                     {
                         t_shopUI.GetComponent<ShopManager>().refreshNoAdsButton();

@@ -152,9 +152,9 @@ public static class Common_Expand
                 case TypeCode.Object:
                     return (T)val;
                 default:
-                    // Other values are converted to defVal's runtime type; for example, "3" with
-                    // defVal 0 gives 3.
-                    return (T)Convert.ChangeType(val, defVal.GetType());
+                    // Other values are converted to defVal's runtime type (T when defVal is null);
+                    // for example, "3" with defVal 0 gives 3.
+                    return (T)Convert.ChangeType(val, defVal != null ? defVal.GetType() : typeof(T));
             }
         }
         catch
@@ -283,14 +283,14 @@ public static class Common_Expand
         try
         {
             // Uses the same conversion rules as getVal on object[]: reference values are cast and
-            // primitives are converted to defVal's type.
+            // primitives are converted to defVal's type (T when defVal is null).
             switch (Convert.GetTypeCode(returnVal))
             {
                 case TypeCode.Empty:
                 case TypeCode.Object:
                     return (T)returnVal;
                 default:
-                    return (T)Convert.ChangeType(returnVal, defVal.GetType());
+                    return (T)Convert.ChangeType(returnVal, defVal != null ? defVal.GetType() : typeof(T));
             }
         }
         catch

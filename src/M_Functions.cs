@@ -816,8 +816,9 @@ public class M_Functions : MonoBehaviour
 			if (num > 0)
 			{
 				// Pads the lower group with leading zeros so that 5 becomes "005" before a higher
-				// group is prefixed.
-				switch (result.Length % 3) 
+				// group is prefixed. Each padded group and its comma take 4 chars, so the length
+				// modulo 4 is the length of the unpadded group in front.
+				switch (result.Length % 4) 
 				{
 				case 1:
 					result = "00" + result;
@@ -858,8 +859,7 @@ public class M_Functions : MonoBehaviour
 
 	/// <summary>
 	/// Encodes each UTF-16 char as its decimal code, joined with "-", so "AB" gives "65-66"; an
-	/// empty string gives an empty string. A surrogate pair makes ConvertToUtf32 throw
-	/// ArgumentException at its low half.
+	/// empty string gives an empty string. A surrogate pair gives one code, its code point.
 	/// </summary>
 	public static string Chinese2Number(string text)
 	{
@@ -869,6 +869,7 @@ public class M_Functions : MonoBehaviour
 		for(int i=0;i<len;i++)
 		{
 			int code=char.ConvertToUtf32(text,i);
+			if(char.IsHighSurrogate(text,i)) i++;
 			result+=(result==string.Empty?string.Empty:"-")+code;
 		}
 		
@@ -876,12 +877,13 @@ public class M_Functions : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reverses Chinese2Number. Every part must parse as an int code point, so an empty string or a
-	/// doubled "-" makes int.Parse throw FormatException.
+	/// Reverses Chinese2Number; an empty string gives an empty string. Every other part must parse
+	/// as an int code point, so a doubled "-" makes int.Parse throw FormatException.
 	/// </summary>
 	public static string Number2Chinese(string number)
 	{
 		string result=string.Empty;
+		if(number==string.Empty) return result;
 		
 		// "-"[0] is the char '-', which the Split(params char[]) overload needs.
 		string[] numbers=number.Split("-"[0]);

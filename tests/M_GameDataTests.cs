@@ -139,4 +139,23 @@ public class M_GameDataTests
 		MoveBack("March3_TurnRewardTime", 25 * 3600);
 		Assert.Equal(0, M_GameData.GetTurnRewardCosts());
 	}
+
+	[Fact]
+	public void Commafy_PadsEachLowerGroupToThreeDigits()
+	{
+		Assert.Equal("1,000,000", M_Functions.commafy(1000000));
+		Assert.Equal("12,345,067", M_Functions.commafy(12345067));
+	}
+
+	[Fact]
+	public void TextHelpers_KeepStoredTextWithNullDefault_AndEncodeEmoji()
+	{
+		FreshSave();
+		Assert.Equal("abc", new object[] { "abc" }.getVal<string>(0, null));
+		GameObject go = new GameObject("data");
+		go.setUserdata("abc");
+		Assert.Equal("abc", go.getUserdata<string>(null));
+		Assert.Equal("65-128512", M_Functions.Chinese2Number("A\U0001F600"));
+		Assert.Equal("A\U0001F600", M_Functions.Number2Chinese("65-128512"));
+	}
 }

@@ -110,12 +110,13 @@ public class SideScreenTests
     }
 
     [Fact]
-    public void PaidNoAds_StopsInterstitials()
+    public void PaidNoAds_StopsInterstitials_HidesTheShopButton()
     {
-        Run(() => AndroidDevice.PayNextPurchase(), Guest, "wait 3", "click " + Head + "/Golds", "wait 1",
+        string o = Run(() => AndroidDevice.PayNextPurchase(), Guest, "wait 3", "click " + Head + "/Golds", "wait 1",
             "click " + Shop + "/Background_Level/NoAds", "wait 1", "click RemoveAds(Clone)/Scaler/Scaler/Background_Level/Buy", "wait 1",
-            "click Meun/Buttons/Quit", "wait 1");
+            "show " + Shop, "click Meun/Buttons/Quit", "wait 1");
         Assert.False(M_GameData.GetIsPlayAds());
+        Assert.DoesNotContain("NoAds", o.Split("> show")[1]);
         Assert.DoesNotContain(AndroidDevice.Calls, c => c.StartsWith("showAdInter"));
     }
 }
