@@ -85,7 +85,7 @@ public class CollegeItemManager : MonoBehaviour {
 		m_MapRate.text = Score + m_max;
 
 		// 刷新排名
-		m_MapRank.text = (mapIndex + 1) + string.Empty;
+		m_MapRank.text = rank + string.Empty;
 	}
 
 	void addListener(GameObject m_obj)

@@ -102,6 +102,7 @@ public class GetMoreManager : MonoBehaviour {
 					m_headInMap.checkTime();
 				}catch{}
 
+				isEnd = true;
 				moveOut ();
 			}else{
 				Instantiate(Shop,Vector2.zero, Quaternion.identity);

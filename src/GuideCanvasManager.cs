@@ -133,14 +133,16 @@ public class GuideCanvasManager : MonoBehaviour {
 		
 		// 引导人物 引导文字 与 引导箭头
 		m_Hero = m_activePart.FindChild ("HeroUI");
-		// Widens the hero's x for screens wider than 9:16 (0.5625). This scales the array element
-		// in place, so a second InitGuideCanvas on the same object scales it again.
-		HeroPoses[HeroPos].x *= 1f*Screen.width/Screen.height/0.5625f;
-		m_Hero.localPosition = HeroPoses[HeroPos];
+		// Widens the hero's x for screens wider than 9:16 (0.5625). This scales a copy of the array
+		// element, so a second InitGuideCanvas on the same object does not scale it again.
+		Vector2 heroPos = HeroPoses[HeroPos];
+		heroPos.x *= 1f*Screen.width/Screen.height/0.5625f;
+		m_Hero.localPosition = heroPos;
 		m_Hero.FindChild ("Hero").localRotation = HeroRotation[HeroPos];
 		m_heroAnimation = m_Hero.FindChild ("Hero").GetComponent<SkeletonAnimation>();
 		// One handler serves both hero and finger events and tells them apart by the name of the
 		// animation that just ended.
+		m_heroAnimation.state.End -= state_End;
 		m_heroAnimation.state.End += state_End;
 
 		m_guideText = m_Hero.FindChild("GuideText");
@@ -157,6 +159,7 @@ public class GuideCanvasManager : MonoBehaviour {
 			m_Finger.SetActive(false);
 		}else{
 			m_fingerAnimation = m_Finger.transform.FindChild ("Finger").GetComponent<SkeletonAnimation>();
+			m_fingerAnimation.state.End -= state_End;
 			m_fingerAnimation.state.End += state_End;
 			m_Finger.transform.localPosition = (m_guideInfo.FingerStartPos - Vector2.one*4)*UnitScale;
 		}
@@ -226,7 +229,7 @@ public class GuideCanvasManager : MonoBehaviour {
 		float time = (m_guideInfo.FingerStopPos - m_guideInfo.FingerStartPos).magnitude;
 		time = time*0.4f;
 		m_fingerAnimation.state.SetAnimation(animIndex ++, "SZ_HD_XH", true);
-		m_Finger.transform.DOMove((m_guideInfo.FingerStopPos - Vector2.one*4)*UnitScale, time);
+		m_Finger.transform.DOLocalMove((m_guideInfo.FingerStopPos - Vector2.one*4)*UnitScale, time);
 		yield return new WaitForSeconds(time);
 		m_fingerAnimation.state.SetAnimation(animIndex ++, "SZ_HD_TC", false);
 	}
@@ -256,9 +259,9 @@ public class GuideCanvasManager : MonoBehaviour {
 		{
 			return;
 		}
-		// EndMod 0 ends on any tap on the dimmed area or the button. EndMod 1 ends only on a tap
-		// on the button itself.
-		if (m_guideInfo.EndMod == 0)
+		// EndMod 1 ends only on a tap on the button itself. EndMod 0 and the other modes with a
+		// listener end on any tap on the dimmed area or the button.
+		if (m_guideInfo.EndMod != 1)
 		{
 			isThisGuideOver = true;
 			m_levelManager.GuideOver();

@@ -71,10 +71,10 @@ public class GuideInMapManager : MonoBehaviour {
 	}
 	public void InitGuideCanvas(M_GuideInfo m_guideInfo)
 	{
-		// Hit box for touches, in world units scaled by UnitScale. The -3.5 and -4.5 offsets give
+		// Hit box for touches, in world units scaled by UnitScale. The -4.5 and -3.5 offsets give
 		// it a half-unit margin beyond the window edges around the centred cell 4.
-		ActivePosMin_Guide = (m_guideInfo.WindowPos - m_guideInfo.WindowScale / 2 - Vector2.one * 3.5f) * UnitScale;
-        ActivePosMax_Guide = (m_guideInfo.WindowPos + m_guideInfo.WindowScale / 2 - Vector2.one * 4.5f) * UnitScale;
+		ActivePosMin_Guide = (m_guideInfo.WindowPos - m_guideInfo.WindowScale / 2 - Vector2.one * 4.5f) * UnitScale;
+        ActivePosMax_Guide = (m_guideInfo.WindowPos + m_guideInfo.WindowScale / 2 - Vector2.one * 3.5f) * UnitScale;
 		this.m_guideInfo = m_guideInfo;
 		int HeroPos = m_guideInfo.HeroPos;
 		Vector2 ActivePos = m_guideInfo.WindowPos;
@@ -123,12 +123,14 @@ public class GuideInMapManager : MonoBehaviour {
 		
 		// 引导人物 引导文字 与 引导箭头
 		m_Hero = m_activePart.FindChild ("HeroUI");
-		// Scales the array element in place, so calling InitGuideCanvas again on the same object
-		// scales the x a second time.
-		HeroPoses[HeroPos].x *= 1f*Screen.width/Screen.height/0.5625f;
-		m_Hero.localPosition = HeroPoses[HeroPos];
+		// Scales a copy of the array element, so calling InitGuideCanvas again on the same object
+		// does not scale the x a second time.
+		Vector2 heroPos = HeroPoses[HeroPos];
+		heroPos.x *= 1f*Screen.width/Screen.height/0.5625f;
+		m_Hero.localPosition = heroPos;
 		m_Hero.FindChild ("Hero").localRotation = HeroRotation[HeroPos];
 		m_heroAnimation = m_Hero.FindChild ("Hero").GetComponent<SkeletonAnimation>();
+		m_heroAnimation.state.End -= state_End;
 		m_heroAnimation.state.End += state_End;
 
 		m_guideText = m_Hero.FindChild("GuideText");
@@ -145,6 +147,7 @@ public class GuideInMapManager : MonoBehaviour {
 			m_Finger.SetActive(false);
 		}else{
 			m_fingerAnimation = m_Finger.transform.FindChild ("Finger").GetComponent<SkeletonAnimation>();
+			m_fingerAnimation.state.End -= state_End;
 			m_fingerAnimation.state.End += state_End;
 			m_Finger.transform.localPosition = (m_guideInfo.FingerStartPos - Vector2.one*4)*UnitScale;
 		}
@@ -205,7 +208,7 @@ public class GuideInMapManager : MonoBehaviour {
 		float time = (m_guideInfo.FingerStopPos - m_guideInfo.FingerStartPos).magnitude;
 		time = time*0.4f;
 		m_fingerAnimation.state.SetAnimation(animIndex ++, "SZ_HD_XH", true);
-		m_Finger.transform.DOMove((m_guideInfo.FingerStopPos - Vector2.one*4)*UnitScale, time);
+		m_Finger.transform.DOLocalMove((m_guideInfo.FingerStopPos - Vector2.one*4)*UnitScale, time);
 		yield return new WaitForSeconds(time);
 		m_fingerAnimation.state.SetAnimation(animIndex ++, "SZ_HD_TC", false);
 	}
@@ -239,8 +242,9 @@ public class GuideInMapManager : MonoBehaviour {
 		{
 			return;
 		}
-		// EndMod 0 accepts any tap. EndMod 1 accepts only a tap on the button.
-		if (m_guideInfo.EndMod == 0)
+		// EndMod 1 accepts only a tap on the button. EndMod 0 and the other modes with a listener
+		// accept any tap.
+		if (m_guideInfo.EndMod != 1)
 		{
 			isThisGuideOver = true;
 			EndGuide();

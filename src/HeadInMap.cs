@@ -137,10 +137,10 @@ using DG.Tweening;
 					m_time = 30 * 60;
 					checkTime ();
 				}
-				// Minutes:seconds text only in unit 0; seconds are not zero-padded, so 65 s shows
-				// "1:5".
+				// Minutes:seconds text only in unit 0; seconds are zero-padded, so 65 s shows
+				// "1:05".
 				if (TimeUnit==0&&isTimerStart) {
-					m_Timer.text = (int)m_time / 60 +":"+ (int)m_time % 60;
+					m_Timer.text = (int)m_time / 60 +":"+ ((int)m_time % 60).ToString("00");
 					
 				}
 			}
@@ -220,8 +220,9 @@ using DG.Tweening;
 		} else
 		{
 			isTimerStart = true;
+			TimeUnit = 0;
 			m_time = M_GameData.getTimer ();
-			m_Timer.text = (int)m_time / 60 +":"+ (int)m_time % 60;
+			m_Timer.text = (int)m_time / 60 +":"+ ((int)m_time % 60).ToString("00");
 			AddHeart_Image.SetActive (true);
 		}
 		m_heart.text = heart.ToString ();

@@ -153,10 +153,11 @@ public class LevelInMap : MonoBehaviour {
 
 		if(LevelName != null){
 			m_AStone.state.SetAnimation (1, LevelName, false);
-			// The End handler is added on every setLevel call. If setLevel runs twice on the same
-			// marker, state_End will fire more than once per animation.
-			m_AStone.state.End += state_End;
 		}
+		// The End handler is added on every setLevel call, a locked normal level's too, so its
+		// unlock and exit animations reach state_End. If setLevel runs twice on the same marker,
+		// state_End will fire more than once per animation.
+		m_AStone.state.End += state_End;
 		
 		m_Text_Level.text = LevelCount.ToString ();
 		//根據數字的長短來換行
@@ -368,6 +369,7 @@ public class LevelInMap : MonoBehaviour {
 		switch (M_GameData.getLevelState (m_levelCount)) {
 		case M_LevelState.BOSS_N :
 			M_GameData.setLevelState(m_levelCount,M_LevelState.BOSS_P);
+			StopName_Stone = M_Functions.Level_BOSS_P_out;
 			m_AStone.state.SetAnimation (4, M_Functions.Level_BOSS_unlock, false);
 			m_Text_Level.color = Color_Boss_P;
 			MapSounds.Instance.PlayAudio(M_Functions.M_AudioName.New_Level_Show);
@@ -377,6 +379,7 @@ public class LevelInMap : MonoBehaviour {
 			// it.
 			gameObject.SetActive(true);
 			M_GameData.setLevelState(m_levelCount,M_LevelState.NORMAL_P);
+			StopName_Stone = M_Functions.Level_Normal_P_out;
 			m_AStone.state.SetAnimation (4, M_Functions.Level_Normal_unlock, false);
 			m_Text_Level.color = Color_Normal_P;
 			MapSounds.Instance.PlayAudio(M_Functions.M_AudioName.New_Level_Show);

@@ -41,8 +41,8 @@ public  class MapSounds : MonoBehaviour
 
 	public void stopAllMusic()
 	{
-		// Stops only the first music source.
-		for(int i = 0 ;i < 1 ; i ++)
+		// Stops every music source.
+		for(int i = 0 ;i < m_musics.Length ; i ++)
 		{
 			m_musics[i].Stop();
 		}
@@ -56,10 +56,11 @@ public  class MapSounds : MonoBehaviour
 			go.transform.parent = this.transform;
 			AudioClip ac = Resources.Load ("Sounds/Audios/" + Name)as AudioClip;	
 
-			// These objects are never destroyed after playing and stay as children of this object.
+			// Each object is destroyed once its clip has played.
 			AudioSource au = go.AddComponent<AudioSource> ();
 			au.clip = ac;
 			au.Play ();
+			Destroy (go, ac != null ? ac.length : 0f);
 		
 			if(!Name.StartsWith("Voice_"))
 			{

@@ -128,7 +128,7 @@ public class MapsManager : MonoBehaviour
         if (mapIndex == 0) ExMapButton.SetActive(false);
 
         bool SetParent = true;
-        if (M_GameData.getLastLevel() < MaxLevel && M_GameData.getLastLevel() > preLevelInMap && !M_GameData.getIsOpenNewLevel())
+        if (M_GameData.getLastLevel() <= MaxLevel && M_GameData.getLastLevel() > preLevelInMap && !M_GameData.getIsOpenNewLevel())
         {
             // Step is parked on the last reached level, index lastLevel - preLevelInMap - 1; e.g.
             // preLevelInMap 20 and lastLevel 23 gives Levels[2].
@@ -338,7 +338,7 @@ public class MapsManager : MonoBehaviour
         }
         if (isClaimed)
         {
-            for (int i = 0, m_max = m_PackAdsID.Count; i < m_max; i++)
+            for (int i = 0; i < m_PackAdsID.Count; i++)
             {
                 if ((M_VungleAds)m_PackAdsID[i] == m_adsID)
                 {

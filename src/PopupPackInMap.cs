@@ -94,7 +94,7 @@ public class PopupPackInMap : MonoBehaviour
                 break;
             case M_VungleAds.Ads_Pack_Level_35:
                 index = 1;
-                Treasure1.GetComponent<Image>().sprite = m_tools[4];
+                Treasure2.GetComponent<Image>().sprite = m_tools[4];
                 break;
             case M_VungleAds.Ads_Pack_Level_49:
                 index = 2;

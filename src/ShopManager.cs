@@ -114,8 +114,9 @@ public class ShopManager : MonoBehaviour
 		m_Panel_Gold.SetActive(isGoldPart);
 		m_Panel_Pack.SetActive(!isGoldPart);
 
-		// The ad and NoAds buttons appear only on the gold tab.
-		AdsButton.SetActive(isGoldPart);
+		// The ad and NoAds buttons appear only on the gold tab, the ad button only with no
+		// cooldown running and a video ready, as in RefreshAdsButton.
+		AdsButton.SetActive(isGoldPart && CDTimeInSeconds <= 0 && Aux_UnityAndroid.Inst.hasAdVideo(true));
 		if (!isGoldPart)
 		{
 			NoAdsButton.SetActive(false);

@@ -79,16 +79,17 @@ public class SpecialOfferManager : MonoBehaviour
             refreshTime = 0.2f;
             m_timeUpdate = M_GameData.GetSpecialOfferTime();
             // Null means the offer has expired; the popup then plays the exit animation and
-            // closes.
-            if (m_timeUpdate == null)
+            // closes, once.
+            if (m_timeUpdate == null && !isEnd)
             {
                 m_TextLastTime.text = "00:00:00";
 
                 isEnd = true;
                 UIMovement.GetInstance().UI_MoveOut(m_Scaler);
                 m_HeroAnimation.state.SetAnimation(2, "huodong_TC", false);
+                if (m_mapManager != null) m_mapManager.TryStepToNextLevel(false, M_VungleAds.Ads_AdsRevive);
             }
-            else
+            else if (m_timeUpdate != null)
             {
                 m_TextLastTime.text = m_timeUpdate;
             }
