@@ -25,7 +25,7 @@ public class SideScreenTests
     {
         string o = Run(() => M_GameData.setHeart(2), Guest, "wait 3", "show", "click " + Head + "/Heart", "wait 1", "show",
             "click " + More + "/AdsButton", "wait 1", "show", "click VideoNotReady(Clone)/Scaler/Scaler/Background_Level/Exit",
-            "click " + More + "/RefillLives", "wait 1", "show");
+            "click " + More + "/RefillLives", "click " + More + "/RefillLives", "wait 1", "show");
         string[] shows = o.Split("> show").Skip(1).ToArray();
         Assert.Contains(Head + "/Heart/Heart_Image/Heart_Text = \"2\"", shows[0]);
         Assert.DoesNotContain("FULL", shows[0]);
@@ -41,9 +41,10 @@ public class SideScreenTests
     {
         string o = Run(Guest, "wait 3", "click " + Head + "/Golds", "wait 1", "click " + Shop + "/Panel_Gold/Gold_550", "wait 1",
             "click " + Shop + "/Background_Level/Tag_Negertive/Tag_Pack", "show " + Shop + "/Panel_Pack",
-            "click " + Shop + "/Background_Level/Tag_Negertive/Tag_Gold", "click " + Shop + "/Background_Level/NoAds", "wait 1",
-            "click RemoveAds(Clone)/Scaler/Scaler/Background_Level/Buy", "wait 1");
+            "click " + Shop + "/Background_Level/Tag_Negertive/Tag_Gold", "show " + Shop + "/Background_Level",
+            "click " + Shop + "/Background_Level/NoAds", "wait 1", "click RemoveAds(Clone)/Scaler/Scaler/Background_Level/Buy", "wait 1");
         Assert.Contains(Shop + "/Panel_Pack/Pack_5/Text = \"Pack 5\"", o);
+        Assert.DoesNotContain(Shop + "/Background_Level/Ads", o); // back on the gold tab, still no video ready
         Assert.Contains("iapBuy(com.match3.magic.school.gold550)", AndroidDevice.Calls);
         Assert.Contains("iapBuy(com.match3.magic.school.noad)", AndroidDevice.Calls);
         Assert.Equal(500, M_GameData.GetPlayerGold());
@@ -84,6 +85,18 @@ public class SideScreenTests
             Guest, "wait 3", "show");
         Assert.Matches("SpecialOffer\\(Clone\\)/Scaler/Scaler/Text = \"\\d\\d:\\d\\d:\\d\\d\"", o);
         Assert.False(M_GameData.IsfirstSpecialOfferShow);
+    }
+
+    [Fact]
+    public void SpecialOffer_ExpiringWhileOpenAfterAWin_LetsTheMapGoOn()
+    {
+        Run(() => { Progress(2); UnityEngine.PlayerPrefs.SetInt(M_Functions.LastLevel, 3); M_GameData.setIsOpenNewLevel(true);
+            M_GameData.OpenSpecialOffer(); M_GameData.IsfirstSpecialOfferShow = true; }, Guest, "wait 6");
+        Assert.NotNull(UnityEngine.GameObject.Find("SpecialOffer(Clone)"));
+        M_GameData.CloseSpecialOffer();
+        string o = Do("wait 3", "click " + Levels + "/Level(Clone)[2]", "wait 1", "show " + Popup + "/LevelInfo");
+        Assert.Null(UnityEngine.GameObject.Find("SpecialOffer(Clone)"));
+        Assert.Contains(Popup + "/LevelInfo/Text_Level = \"Level 3\"", o);
     }
 
     [Fact]

@@ -65,6 +65,62 @@ public class TitleMapTests
     }
 
     [Fact]
+    public void WonLevel_NextMarkerUnlocksToItsPicture_ClipsPlayedAreRemoved()
+    {
+        string o = Run(() => { Progress(2); UnityEngine.PlayerPrefs.SetInt(M_Functions.LastLevel, 3); M_GameData.setIsOpenNewLevel(true); },
+            Guest, "wait 6", "show " + Levels + "/Level(Clone)[2]");
+        Assert.Contains(Levels + "/Level(Clone)[2]/Level/LevelImg [level_img]", o);
+        int sounds = MapSounds.Instance.transform.childCount;
+        Do("click HeadInMap/Scaler/Head/Golds", "wait 1", "click Shop(Clone)/Scaler/Scaler/Button_Close", "wait 2");
+        Assert.Equal(sounds, MapSounds.Instance.transform.childCount);
+    }
+
+    [Fact]
+    public void PackPopup_OneRewardShowsInTheMiddleSlot()
+    {
+        Run(Guest, "wait 3");
+        MapsManager maps = UnityEngine.EngineHost.FindPath("Maps").GetComponent<MapsManager>();
+        var pack = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(maps.PackPopup, UnityEngine.Vector2.zero, UnityEngine.Quaternion.identity);
+        pack.GetComponent<PopupPackInMap>().InitPack(maps, M_VungleAds.Ads_Pack_Level_35);
+        string o = Do("wait 1", "show PackPopup(Clone)/Scaler/Scaler/Background_Level");
+        Assert.Contains("Background_Level/Treasure2 [tool_MagicCap]", o);
+        Assert.DoesNotContain("Treasure1", o);
+    }
+
+    [Fact]
+    public void MapGuide_ReinitialisedOneCellWindow_EndsOnATapInIt_OtherModesOnAnyTap()
+    {
+        Run(Guest, "wait 3");
+        string nextPath = "Maps/Scaler/Panel/MapChild/map_Level/NextMapButton";
+        UnityEngine.GameObject next = UnityEngine.EngineHost.FindPath(nextPath);
+        var info = new M_GuideInfo { GuideText = "Tap here", WindowScale = UnityEngine.Vector2.one, FingerMod = 1, EndMod = 1 };
+        // a window one cell wide whose centre is 0.3 cell right of the button's
+        info.WindowPos = (UnityEngine.Vector2)(next.transform.position / 160) + UnityEngine.Vector2.one * 4 + new UnityEngine.Vector2(0.3f, 0);
+        info.FingerStartPos = info.WindowPos;
+        var guide = NewGuide(next, info);
+        guide.ExchangeGuide(info);
+        Do("wait 2");
+        var finger = guide.m_Finger.transform.Find("Finger").GetComponent<SkeletonAnimation>().state;
+        Assert.Equal(1, Enumerable.Range(0, 256).Count(i => finger.GetCurrent(i) != null)); // one press/release clip at a time
+        Do("click " + nextPath, "wait 1");
+        Assert.Null(UnityEngine.GameObject.Find("GuideInMap(Clone)"));
+
+        info.EndMod = 3;
+        info.FingerMod = 0;
+        NewGuide(next, info);
+        Do("click GuideInMap(Clone)/Canvas_Active/Scaler_NO/Image_Active", "wait 1");
+        Assert.Null(UnityEngine.GameObject.Find("GuideInMap(Clone)"));
+    }
+
+    static GuideInMapManager NewGuide(UnityEngine.GameObject next, M_GuideInfo info)
+    {
+        var g = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(next.GetComponent<NextButton>().m_GuideCavas, UnityEngine.Vector2.zero, UnityEngine.Quaternion.identity);
+        var guide = g.GetComponent<GuideInMapManager>();
+        guide.InitGuideCanvas(info);
+        return guide;
+    }
+
+    [Fact]
     public void TapOpenLevel_ShowsItsGoals()
     {
         string o = Run(() => Progress(3), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1", "show " + Popup);
