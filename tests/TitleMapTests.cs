@@ -112,6 +112,17 @@ public class TitleMapTests
         Assert.Null(UnityEngine.GameObject.Find("GuideInMap(Clone)"));
     }
 
+    [Fact]
+    public void LevelGuide_ExchangedToAnotherEndMode_EndsOnATapOnTheDimmedArea()
+    {
+        PlayFromMap(() => Progress(3), 2);
+        Assert.True(LevelManager.Instance.isGuiding);
+        var guide = UnityEngine.GameObject.Find("GuideCanvas(Clone)").GetComponent<GuideCanvasManager>();
+        guide.ExchangeGuide(new M_GuideInfo { GuideText = "Tap anywhere", WindowPos = new UnityEngine.Vector2(4, 4), WindowScale = UnityEngine.Vector2.one, EndMod = 3 });
+        Do("click GuideCanvas(Clone)/Canvas_Active/Scaler_NO/Image_Active", "wait 1");
+        Assert.False(LevelManager.Instance.isGuiding);
+    }
+
     static GuideInMapManager NewGuide(UnityEngine.GameObject next, M_GuideInfo info)
     {
         var g = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(next.GetComponent<NextButton>().m_GuideCavas, UnityEngine.Vector2.zero, UnityEngine.Quaternion.identity);
