@@ -96,8 +96,8 @@ public class ItemCreator : MonoBehaviour {
     
     public System.Collections.IEnumerator MoveIn( GameObject m_item, float time)
     {
-        // Moves the item to local y 800 and keeps its x.
-        m_item.transform.DOLocalMove(new Vector2(m_item.GetComponent<RectTransform>().localPosition.x, 800), time, false);
+        // Drops the item from local y 800 (same x) down into its cell.
+        m_item.transform.DOLocalMove(new Vector2(m_item.GetComponent<RectTransform>().localPosition.x, 800), time, false).From();
         yield return new WaitForSeconds(time);
         Animation m_anim = m_item.transform.FindChild("Item").GetComponent<Animation>();
         // Clamp plays "ItemDrop" once.

@@ -332,4 +332,29 @@ public class LevelBoardTests
         // Two apart in a row, or a diagonal, is no match.
         Assert.False(Match(0, 8, 1, 8, 3, 8, 4, 7, 5, 6));
     }
+
+    // ------------------------------------------------------------------ demo board
+
+    [Fact]
+    public void ItemCreator_DropsEachItemIntoItsCell()
+    {
+        HostHarness.NewWorld();
+        var floor = EngineHost.NewPrefab("Floor");
+        floor.AddComponent<RectTransform>();
+        var piece = new GameObject("Piece");
+        piece.AddComponent<RectTransform>();
+        var item = new GameObject("Item", typeof(Animation));
+        item.transform.parent = piece.transform;
+        item.GetComponent<Animation>().AddClip(new AnimationClip("ItemDrop", 0.3f), "ItemDrop");
+        EngineHost.AsPrefab(piece);
+        var creator = new GameObject("Creator").AddComponent<ItemCreator>();
+        creator.m_Floors = new[] { floor, floor };
+        creator.m_Items = new[] { piece };
+        EngineHost.RunSeconds(6);
+        var cells = Enumerable.Range(0, creator.transform.childCount).Select(i => creator.transform.GetChild(i))
+            .Where(t => t.name == "Piece(Clone)").Select(t => t.localPosition).ToList();
+        Assert.Equal(81, cells.Count);
+        Assert.Equal(81, cells.Select(p => (Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.y))).Distinct()
+            .Count(c => c.Item1 % 160 == 0 && c.Item2 % 160 == 0 && Math.Abs(c.Item1) <= 640 && Math.Abs(c.Item2) <= 640));
+    }
 }
