@@ -1388,9 +1388,9 @@ public class MarchManager : MonoBehaviour {
 	/// back.
 	/// </summary>
 	public ArrayList checkMultyExplosion(GameObject m_item,Vector2 m_pos,ArrayList m_pair,bool isStone,bool isSquareAttack){
-		// The blasting cell itself is taken out of the exclusion list unless it is a Stone. This
-		// reads m_item before the null check below.
-		if(m_pair.Contains(m_pos)&&m_item.GetComponent<ItemManager>().ItemType!=M_ItemType.Stone){
+		// The blasting cell itself is taken out of the exclusion list unless it is a Stone. A null
+		// item is left to the null check below.
+		if(m_pair.Contains(m_pos)&&m_item!=null&&m_item.GetComponent<ItemManager>().ItemType!=M_ItemType.Stone){
 			m_pair.Remove(m_pos);
 		}
 
@@ -1747,7 +1747,7 @@ public class MarchManager : MonoBehaviour {
 		} 
 		int m = M_Functions.RandomInt (9);
 		int mb = M_Functions.RandomInt (9);
-		if (ItemPool [m, mb] != null && !m_wholeMarch.Contains (new Vector2 (m, mb)) && !m_MultyExplosionMarch.Contains (new Vector2 (m, mb)) && ItemPool [m, mb].GetComponent<ItemManager> ().ItemType != M_ItemType.Specail) {
+		if (n > 5 || ItemPool [m, mb] != null && !m_wholeMarch.Contains (new Vector2 (m, mb)) && !m_MultyExplosionMarch.Contains (new Vector2 (m, mb)) && ItemPool [m, mb].GetComponent<ItemManager> ().ItemType != M_ItemType.Specail) {
 			// Each random try that fails recurses with n+1. After 6 tries the deterministic scan
 			// below runs.
 			if (n <= 5) {
@@ -1767,12 +1767,13 @@ public class MarchManager : MonoBehaviour {
                 n++;
                 return FindSquareMarchTarget(n,isBless);
             } else {
+				int m0 = m, mb0 = mb;
 				for (int j=0; j<9; j++) {
 					for (int i=0; i<9; i++) {
-						// m and mb keep building on themselves instead of being recomputed from a
-						// fixed start, so this scan need not reach every cell.
-						m = (m + i) % 9;
-						mb = (mb + j) % 9;
+						// Starts at the random cell and wraps with %9, so the scan covers all 81
+						// cells.
+						m = (m0 + i) % 9;
+						mb = (mb0 + j) % 9;
 						if(ItemPool [m, mb] != null && !m_wholeMarch.Contains (new Vector2 (m, mb))&&
 							!m_MultyExplosionMarch.Contains (new Vector2 (m, mb)) 
 							&& ItemPool [m, mb].GetComponent<ItemManager> ().ItemType != M_ItemType.Specail){
@@ -1798,18 +1799,10 @@ public class MarchManager : MonoBehaviour {
         }
         else
         {
-            // A random cell that fails the basic check also costs a try. More than 5 failures
-            // gives up without the full scan.
+            // A random cell that fails the basic check also costs a try. After 6 tries the full
+            // scan above runs.
             n++;
-            if (n> 5)
-            {
-                levelManager.NoMoreTarget = true;
-                return Vector2.one * 10000;
-            }
-            else
-            {
-                return FindSquareMarchTarget(n,isBless);
-            }
+            return FindSquareMarchTarget(n,isBless);
         }
     }
 

@@ -333,6 +333,32 @@ public class LevelBoardTests
         Assert.False(Match(0, 8, 1, 8, 3, 8, 4, 7, 5, 6));
     }
 
+    [Fact]
+    public void MarchManager_FindsTheLastFreeTarget_AndSkipsABlastOfNothing()
+    {
+        LevelPlayTests.OpenLevel(1);
+        var all = Enumerable.Range(0, 81).Select(i => new Vector2(i % 9, i / 9)).ToList();
+        // One cell left untargeted, or one piece left on the board: the random tries and then the
+        // full scan find it, wherever it is.
+        var board = (GameObject[,])Game.ItemPool.Clone();
+        Assert.False(MarchManager.Instance.checkMatch(true)); // the game now holds its list of matched cells
+        foreach (var free in all.Where(p => Item((int)p.x, (int)p.y) != null && Item((int)p.x, (int)p.y).ItemType == M_ItemType.Normal))
+        {
+            MarchManager.Instance.UseredTarget = new System.Collections.ArrayList(all.Where(p => p != free).ToList());
+            Assert.Equal(free, MarchManager.Instance.FindSquareMarchTarget(1));
+            MarchManager.Instance.UseredTarget.Clear();
+            Game.m_wholeMarch.Clear();
+            foreach (var p in all) Game.ItemPool[(int)p.x, (int)p.y] = p == free ? board[(int)p.x, (int)p.y] : null;
+            Assert.Equal(free, MarchManager.Instance.FindSquareMarchTarget(1));
+            Assert.False(LevelManager.Instance.NoMoreTarget);
+            Array.Copy(board, Game.ItemPool, 81);
+            Game.m_wholeMarch.Clear();
+        }
+        // An empty cell in the exclusion list blasts nothing.
+        var pair = new System.Collections.ArrayList { new Vector2(1, 1) };
+        Assert.Empty(MarchManager.Instance.checkMultyExplosion(null, new Vector2(1, 1), pair, false));
+    }
+
     // ------------------------------------------------------------------ demo board
 
     [Fact]
