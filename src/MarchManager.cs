@@ -1209,7 +1209,7 @@ public class MarchManager : MonoBehaviour {
 				if ((GameObject)chosens [0] == currentItem) {
 					Destroy (targetItem);
 					//设定被消除;
-					ItemPool [Mathf.RoundToInt (ctargetCopy.x), Mathf.RoundToInt (ctargetCopy.y)] = null;
+					ItemPool [Mathf.RoundToInt (ccurrent.x), Mathf.RoundToInt (ccurrent.y)] = null;
 				} else {
 					Destroy (currentItem);
 					//设定被消除;
@@ -1279,7 +1279,7 @@ public class MarchManager : MonoBehaviour {
 				if ((GameObject)chosens [0] == currentItem) {
 					Destroy (targetItem);
 					//设定被消除;
-					ItemPool [Mathf.RoundToInt (ctargetCopy.x), Mathf.RoundToInt (ctargetCopy.y)] = null;
+					ItemPool [Mathf.RoundToInt (ccurrent.x), Mathf.RoundToInt (ccurrent.y)] = null;
 				} else {
 					Destroy (currentItem);
 					//设定被消除;

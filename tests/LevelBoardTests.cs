@@ -143,6 +143,26 @@ public class LevelBoardTests
     }
 
     [Fact]
+    public void SquareSwappedWithACross_FliesOff_AndBothCellsAreEmptied()
+    {
+        LevelPlayTests.OpenLevel(1);
+        UnityEngine.Object.Destroy(Game.ItemPool[4, 4]);
+        UnityEngine.Object.Destroy(Game.ItemPool[3, 4]);
+        var square = Game.CreateSquareItem(new Vector2(4, 4), M_ItemColor.Color_B);
+        var cross = Game.CreateCrossItem(new Vector2(3, 4), M_ItemColor.Color_R);
+        EngineHost.Frame();
+        Host.LevelInput.Swap(4, 4, 3, 4);
+        bool stale = false;
+        for (int f = 0; f < 40 * 5; f++)
+        {
+            EngineHost.Frame();
+            stale |= cross == null && Enumerable.Range(0, 81).Any(i => ReferenceEquals(Game.ItemPool[i % 9, i / 9], cross));
+        }
+        Assert.True(cross == null);
+        Assert.False(stale);
+    }
+
+    [Fact]
     public void HintAfterAPause_BoardWithoutAMoveReshuffles()
     {
         LevelPlayTests.OpenLevel(1);
