@@ -2083,7 +2083,10 @@ public class MarchManager : MonoBehaviour {
 								if(feceSolution>0){
 									for(int loop=0;loop<AbleChosenPosWayOut.Count;loop++){
 										Vector2 tempPos=(Vector2)AbleChosenPosWayOut[loop];
-										attackable.Remove(posssibleThings[Mathf.RoundToInt(tempPos.x),Mathf.RoundToInt(tempPos.y)]);
+										// A cell mirrored past the board's edge holds nothing to remove.
+										if(tempPos.x>=0&&tempPos.x<9&&tempPos.y>=0&&tempPos.y<9){
+											attackable.Remove(posssibleThings[Mathf.RoundToInt(tempPos.x),Mathf.RoundToInt(tempPos.y)]);
+										}
 									}
 									if(attackable.Count>2){
 										return attackable;

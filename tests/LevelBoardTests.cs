@@ -354,6 +354,24 @@ public class LevelBoardTests
     }
 
     [Fact]
+    public void Hint_OnTheEdgeBesideATiedPiece()
+    {
+        LevelPlayTests.OpenLevel(1);
+        // Green, orange, red and violet as (x + 2y) mod 4, which has no move; then blue at (4,1),
+        // (4,2) above the bottom-edge cell (4,0) and at (5,0),(6,0) beside it, (5,0) tied: moving
+        // (4,1) down lines up the bottom row.
+        for (int y = 0; y < 9; y++)
+            for (int x = 0; x < 9; x++)
+                Item(x, y).m_Color = (M_ItemColor)((x + 2 * y) % 4 + 2);
+        foreach (var c in new[] { new[] { 4, 1 }, new[] { 4, 2 }, new[] { 5, 0 }, new[] { 6, 0 } })
+            Item(c[0], c[1]).m_Color = M_ItemColor.Color_B;
+        Game.FloorPool[5, 0].setState(M_SquareState.Lock1);
+        var hint = MarchManager.Instance.findNextMove().Cast<GameObject>().ToList();
+        Assert.Equal(3, hint.Count);
+        Assert.All(new[] { Game.ItemPool[4, 1], Game.ItemPool[5, 0], Game.ItemPool[6, 0] }, p => Assert.Contains(p, hint));
+    }
+
+    [Fact]
     public void MarchManager_FindsTheLastFreeTarget_AndSkipsABlastOfNothing()
     {
         LevelPlayTests.OpenLevel(1);
