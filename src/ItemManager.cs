@@ -192,7 +192,7 @@ public class ItemManager : MonoBehaviour
                 DropItem(Mathf.RoundToInt((localPosY - paths[paths.Length - 1].y) / 160f));
                 if (isCollectSpecail)
                 {
-                    if (m_Color == M_ItemColor.Color_specail || m_Color == M_ItemColor.Color_specail_Pos1 || m_Color == M_ItemColor.Color_specail_Pos2)
+                    if (m_Color == M_ItemColor.Color_specail || m_Color == M_ItemColor.Color_specail_Pos1 || m_Color == M_ItemColor.Color_specail_Pos2 || m_Color == M_ItemColor.Color_specail_Pos3)
                     {
                         MoveEffectManager.Instance.SpecialCollect(gameObject, 0f);
                     }

@@ -1316,7 +1316,7 @@ public class M_GamePlay : MonoBehaviour
     {
         if (checkSpecailDrop(m_pos))
         {
-            if (m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos1 || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos2)
+            if (m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos1 || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos2 || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3)
             {
                 if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Specail)
                 {
@@ -2901,11 +2901,11 @@ public class M_GamePlay : MonoBehaviour
                     // more than two.
                     if (m_leveManager.isMod_SpecailCollect && !isFirstCheck)
                     {
-                        if (m_leveManager.m_specailItemInGame < 1 && M_Functions.RandomInt(100) < 30 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0))
+                        if (m_leveManager.m_specailItemInGame < 1 && M_Functions.RandomInt(100) < 30 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0 || m_leveManager.SpecialNeeds[2] > 0))
                         {
                             isSpecial = true;
                         }
-                        else if (m_leveManager.m_specailItemInGame < 2 && M_Functions.RandomInt(100) < 10 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0))
+                        else if (m_leveManager.m_specailItemInGame < 2 && M_Functions.RandomInt(100) < 10 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0 || m_leveManager.SpecialNeeds[2] > 0))
                         {
                             isSpecial = true;
                         }
@@ -2922,6 +2922,7 @@ public class M_GamePlay : MonoBehaviour
                     if (isSpecial)
                     {
                         bool isFirstPos = true;
+                        bool isThirdPos = false;
                         int random = M_Functions.RandomInt(3);
                         int specialAnim = (int)m_leveManager.m_Collections[0];
                         // The third collection slot is chosen on a roll of 2, or when the first
@@ -2931,6 +2932,7 @@ public class M_GamePlay : MonoBehaviour
                         {
                             specialAnim = (int)m_leveManager.m_Collections[2];
                             isFirstPos = false;
+                            isThirdPos = true;
                         }
                         else if ((random > 0 || (m_leveManager.SpecialNeeds[0] <= 0 && m_leveManager.SpecialNeeds[2] <= 0)) && (int)m_leveManager.m_Collections[1] != 0 && m_leveManager.SpecialNeeds[1] > 0)
                         {
@@ -2943,6 +2945,11 @@ public class M_GamePlay : MonoBehaviour
                         {
                             m_leveManager.SpecialNeeds[0]--;
                             newItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
+                        }
+                        else if (isThirdPos)
+                        {
+                            m_leveManager.SpecialNeeds[2]--;
+                            newItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
                         }
                         else
                         {
@@ -2999,7 +3006,7 @@ public class M_GamePlay : MonoBehaviour
             // It is collected instead of staying on the board.
             if (checkSpecailDrop(new Vector2(finalX, finalY)))
             {
-                if (m_Color == M_ItemColor.Color_specail || m_Color == M_ItemColor.Color_specail_Pos1 || m_Color == M_ItemColor.Color_specail_Pos2)
+                if (m_Color == M_ItemColor.Color_specail || m_Color == M_ItemColor.Color_specail_Pos1 || m_Color == M_ItemColor.Color_specail_Pos2 || m_Color == M_ItemColor.Color_specail_Pos3)
                 {
                     if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Specail)
                     {

@@ -266,6 +266,26 @@ public class LevelBoardTests
     }
 
     [Fact]
+    public void NewSpecialPieces_ServeTheThirdGoalOnceTheFirstIsDone()
+    {
+        // Level 28 collects specials; here its first goal is done and a third one is open.
+        LevelPlayTests.OpenLevel(28);
+        var lm = LevelManager.Instance;
+        lm.SpecialNeeds[0] = 0;
+        lm.m_Collections[2] = Collections.Specail_P;
+        lm.SpecialNeeds[2] = 5;
+        var seen = new HashSet<GameObject>();
+        for (int move = 0; move < 12 && lm.SpecialNeeds[2] == 5; move++)
+        {
+            Play(LevelPlayTests.FindSwap(true));
+            seen.UnionWith(Pieces((x, y) => Item(x, y) != null && Item(x, y).ItemType == M_ItemType.Specail));
+        }
+        Assert.True(lm.SpecialNeeds[2] < 5);
+        Assert.Equal(0, lm.SpecialNeeds[1]);
+        Assert.Contains(seen, p => p.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3);
+    }
+
+    [Fact]
     public void DragonEggsGrassAndScorchedEarth()
     {
         // Dragon eggs (level 17): three eggs in a row become one bare egg; three hatched dragons
