@@ -95,8 +95,9 @@ public class ItemManager : MonoBehaviour
 
     private void Update()
     {
-        // This runs once ClickStart has fully played. It switches to the looping ItemClicked clip
-        // and clears the flag, so the switch happens only once per click.
+        // This runs once ClickStart has fully played (ClickedStart has it hold its last frame, as a
+        // play-once clip would rewind to 0). It switches to the looping ItemClicked clip and
+        // clears the flag, so the switch happens only once per click.
         if (isClickStart && animation["ClickStart"].normalizedTime >= 1.0f)
         {
             animation.Play("ItemClicked");
@@ -114,12 +115,11 @@ public class ItemManager : MonoBehaviour
             x0 = x1;
             x1 = m_transform.localPosition.x;
             // On the first frame after a reset, x0 still holds the 10000 marker, so there is no
-            // real difference to compare yet.
+            // real difference to compare yet; the rest of Update still runs.
             if (x0 == 10000)
             {
-                return;
             }
-            if (DropState == 0 && Mathf.Abs(x1 - x0) > 8)
+            else if (DropState == 0 && Mathf.Abs(x1 - x0) > 8)
             {
                 if ((x1 - x0) > 0)
                 {
@@ -274,6 +274,7 @@ public class ItemManager : MonoBehaviour
         {
             animation.Play("ClickStart");
             animation.wrapMode = WrapMode.Once;
+            animation["ClickStart"].wrapMode = WrapMode.ClampForever;
             isClickStart = true;
         }
     }

@@ -354,8 +354,9 @@ public class M_GamePlay : MonoBehaviour
                         }
                         isChangeBombPower = true;
                         // Each bomb box counts down once per turn. A bomb at power 1 or less is
-                        // removed from the pool. MinBombStep keeps the lowest remaining count
-                        // among them.
+                        // removed from the pool. MinBombStep is worked out afresh each turn as the
+                        // lowest count among them.
+                        MinBombStep = int.MaxValue;
                         for (int i = 0; i < 9; i++)
                         {
                             for (int j = 0; j < 9; j++)
@@ -956,8 +957,8 @@ public class M_GamePlay : MonoBehaviour
 					// 2, and the pool cell is 2+4.
 					targetPositionByIndex = new Vector2(Mathf.RoundToInt(targetPositionByPexil.x/UnitScale),Mathf.RoundToInt(targetPositionByPexil.y/UnitScale));
 					targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x)+4,Mathf.RoundToInt(targetPositionByIndex.y)+4];
-					SwapItemByPixel(currentPositionByPexil,targetPositionByPexil);
                     isUseStep = true;
+					SwapItemByPixel(currentPositionByPexil,targetPositionByPexil);
 				}
 			}
 		}
@@ -1269,6 +1270,7 @@ public class M_GamePlay : MonoBehaviour
         }
 		else{//检查当前位置可交换元素
             isExhangeSuccess = false;
+            isUseStep = false;
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.ExchangeFail);
             ItemPool[Mathf.RoundToInt(targetPositionN.x / UnitScale) + 4, Mathf.RoundToInt(targetPositionN.y / UnitScale) + 4] = targetItemN;
             ItemPool[Mathf.RoundToInt(currentPositionN.x / UnitScale) + 4, Mathf.RoundToInt(currentPositionN.y / UnitScale) + 4] = currentItemN;
@@ -1676,8 +1678,8 @@ public class M_GamePlay : MonoBehaviour
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
-                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                     isUseStep = true;
+                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                 }
                 else if (Mathf.Abs(touchPos.y - currentPositionByPexil.y) > SlideUnit)
                 {
@@ -1686,8 +1688,8 @@ public class M_GamePlay : MonoBehaviour
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
-                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                     isUseStep = true;
+                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                 }
             }
         }
