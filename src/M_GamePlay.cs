@@ -354,8 +354,9 @@ public class M_GamePlay : MonoBehaviour
                         }
                         isChangeBombPower = true;
                         // Each bomb box counts down once per turn. A bomb at power 1 or less is
-                        // removed from the pool. MinBombStep keeps the lowest remaining count
-                        // among them.
+                        // removed from the pool. MinBombStep is worked out afresh each turn as the
+                        // lowest count among them.
+                        MinBombStep = int.MaxValue;
                         for (int i = 0; i < 9; i++)
                         {
                             for (int j = 0; j < 9; j++)
@@ -956,8 +957,8 @@ public class M_GamePlay : MonoBehaviour
 					// 2, and the pool cell is 2+4.
 					targetPositionByIndex = new Vector2(Mathf.RoundToInt(targetPositionByPexil.x/UnitScale),Mathf.RoundToInt(targetPositionByPexil.y/UnitScale));
 					targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x)+4,Mathf.RoundToInt(targetPositionByIndex.y)+4];
-					SwapItemByPixel(currentPositionByPexil,targetPositionByPexil);
                     isUseStep = true;
+					SwapItemByPixel(currentPositionByPexil,targetPositionByPexil);
 				}
 			}
 		}
@@ -1269,6 +1270,7 @@ public class M_GamePlay : MonoBehaviour
         }
 		else{//检查当前位置可交换元素
             isExhangeSuccess = false;
+            isUseStep = false;
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.ExchangeFail);
             ItemPool[Mathf.RoundToInt(targetPositionN.x / UnitScale) + 4, Mathf.RoundToInt(targetPositionN.y / UnitScale) + 4] = targetItemN;
             ItemPool[Mathf.RoundToInt(currentPositionN.x / UnitScale) + 4, Mathf.RoundToInt(currentPositionN.y / UnitScale) + 4] = currentItemN;
@@ -1316,7 +1318,7 @@ public class M_GamePlay : MonoBehaviour
     {
         if (checkSpecailDrop(m_pos))
         {
-            if (m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos1 || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos2)
+            if (m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos1 || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos2 || m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3)
             {
                 if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Specail)
                 {
@@ -1676,8 +1678,8 @@ public class M_GamePlay : MonoBehaviour
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
-                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                     isUseStep = true;
+                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                 }
                 else if (Mathf.Abs(touchPos.y - currentPositionByPexil.y) > SlideUnit)
                 {
@@ -1686,8 +1688,8 @@ public class M_GamePlay : MonoBehaviour
                     targetPositionByIndex = currentPositionByIndex + direction;
                     targetPositionByPexil = targetPositionByIndex * UnitScale;
                     targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
-                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                     isUseStep = true;
+                    SwapItemByIndex(currentPositionByIndex, targetPositionByIndex, false);
                 }
             }
         }
@@ -2901,11 +2903,11 @@ public class M_GamePlay : MonoBehaviour
                     // more than two.
                     if (m_leveManager.isMod_SpecailCollect && !isFirstCheck)
                     {
-                        if (m_leveManager.m_specailItemInGame < 1 && M_Functions.RandomInt(100) < 30 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0))
+                        if (m_leveManager.m_specailItemInGame < 1 && M_Functions.RandomInt(100) < 30 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0 || m_leveManager.SpecialNeeds[2] > 0))
                         {
                             isSpecial = true;
                         }
-                        else if (m_leveManager.m_specailItemInGame < 2 && M_Functions.RandomInt(100) < 10 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0))
+                        else if (m_leveManager.m_specailItemInGame < 2 && M_Functions.RandomInt(100) < 10 && (m_leveManager.SpecialNeeds[0] > 0 || m_leveManager.SpecialNeeds[1] > 0 || m_leveManager.SpecialNeeds[2] > 0))
                         {
                             isSpecial = true;
                         }
@@ -2922,6 +2924,7 @@ public class M_GamePlay : MonoBehaviour
                     if (isSpecial)
                     {
                         bool isFirstPos = true;
+                        bool isThirdPos = false;
                         int random = M_Functions.RandomInt(3);
                         int specialAnim = (int)m_leveManager.m_Collections[0];
                         // The third collection slot is chosen on a roll of 2, or when the first
@@ -2931,6 +2934,7 @@ public class M_GamePlay : MonoBehaviour
                         {
                             specialAnim = (int)m_leveManager.m_Collections[2];
                             isFirstPos = false;
+                            isThirdPos = true;
                         }
                         else if ((random > 0 || (m_leveManager.SpecialNeeds[0] <= 0 && m_leveManager.SpecialNeeds[2] <= 0)) && (int)m_leveManager.m_Collections[1] != 0 && m_leveManager.SpecialNeeds[1] > 0)
                         {
@@ -2943,6 +2947,11 @@ public class M_GamePlay : MonoBehaviour
                         {
                             m_leveManager.SpecialNeeds[0]--;
                             newItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
+                        }
+                        else if (isThirdPos)
+                        {
+                            m_leveManager.SpecialNeeds[2]--;
+                            newItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
                         }
                         else
                         {
@@ -2999,7 +3008,7 @@ public class M_GamePlay : MonoBehaviour
             // It is collected instead of staying on the board.
             if (checkSpecailDrop(new Vector2(finalX, finalY)))
             {
-                if (m_Color == M_ItemColor.Color_specail || m_Color == M_ItemColor.Color_specail_Pos1 || m_Color == M_ItemColor.Color_specail_Pos2)
+                if (m_Color == M_ItemColor.Color_specail || m_Color == M_ItemColor.Color_specail_Pos1 || m_Color == M_ItemColor.Color_specail_Pos2 || m_Color == M_ItemColor.Color_specail_Pos3)
                 {
                     if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Specail)
                     {

@@ -143,6 +143,26 @@ public class LevelBoardTests
     }
 
     [Fact]
+    public void SquareSwappedWithACross_FliesOff_AndBothCellsAreEmptied()
+    {
+        LevelPlayTests.OpenLevel(1);
+        UnityEngine.Object.Destroy(Game.ItemPool[4, 4]);
+        UnityEngine.Object.Destroy(Game.ItemPool[3, 4]);
+        var square = Game.CreateSquareItem(new Vector2(4, 4), M_ItemColor.Color_B);
+        var cross = Game.CreateCrossItem(new Vector2(3, 4), M_ItemColor.Color_R);
+        EngineHost.Frame();
+        Host.LevelInput.Swap(4, 4, 3, 4);
+        bool stale = false;
+        for (int f = 0; f < 40 * 5; f++)
+        {
+            EngineHost.Frame();
+            stale |= cross == null && Enumerable.Range(0, 81).Any(i => ReferenceEquals(Game.ItemPool[i % 9, i / 9], cross));
+        }
+        Assert.True(cross == null);
+        Assert.False(stale);
+    }
+
+    [Fact]
     public void HintAfterAPause_BoardWithoutAMoveReshuffles()
     {
         LevelPlayTests.OpenLevel(1);
@@ -246,6 +266,26 @@ public class LevelBoardTests
     }
 
     [Fact]
+    public void NewSpecialPieces_ServeTheThirdGoalOnceTheFirstIsDone()
+    {
+        // Level 28 collects specials; here its first goal is done and a third one is open.
+        LevelPlayTests.OpenLevel(28);
+        var lm = LevelManager.Instance;
+        lm.SpecialNeeds[0] = 0;
+        lm.m_Collections[2] = Collections.Specail_P;
+        lm.SpecialNeeds[2] = 5;
+        var seen = new HashSet<GameObject>();
+        for (int move = 0; move < 12 && lm.SpecialNeeds[2] == 5; move++)
+        {
+            Play(LevelPlayTests.FindSwap(true));
+            seen.UnionWith(Pieces((x, y) => Item(x, y) != null && Item(x, y).ItemType == M_ItemType.Specail));
+        }
+        Assert.True(lm.SpecialNeeds[2] < 5);
+        Assert.Equal(0, lm.SpecialNeeds[1]);
+        Assert.Contains(seen, p => p.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3);
+    }
+
+    [Fact]
     public void DragonEggsGrassAndScorchedEarth()
     {
         // Dragon eggs (level 17): three eggs in a row become one bare egg; three hatched dragons
@@ -331,5 +371,74 @@ public class LevelBoardTests
 
         // Two apart in a row, or a diagonal, is no match.
         Assert.False(Match(0, 8, 1, 8, 3, 8, 4, 7, 5, 6));
+    }
+
+    [Fact]
+    public void Hint_OnTheEdgeBesideATiedPiece()
+    {
+        LevelPlayTests.OpenLevel(1);
+        // Green, orange, red and violet as (x + 2y) mod 4, which has no move; then blue at (4,1),
+        // (4,2) above the bottom-edge cell (4,0) and at (5,0),(6,0) beside it, (5,0) tied: moving
+        // (4,1) down lines up the bottom row.
+        for (int y = 0; y < 9; y++)
+            for (int x = 0; x < 9; x++)
+                Item(x, y).m_Color = (M_ItemColor)((x + 2 * y) % 4 + 2);
+        foreach (var c in new[] { new[] { 4, 1 }, new[] { 4, 2 }, new[] { 5, 0 }, new[] { 6, 0 } })
+            Item(c[0], c[1]).m_Color = M_ItemColor.Color_B;
+        Game.FloorPool[5, 0].setState(M_SquareState.Lock1);
+        var hint = MarchManager.Instance.findNextMove().Cast<GameObject>().ToList();
+        Assert.Equal(3, hint.Count);
+        Assert.All(new[] { Game.ItemPool[4, 1], Game.ItemPool[5, 0], Game.ItemPool[6, 0] }, p => Assert.Contains(p, hint));
+    }
+
+    [Fact]
+    public void MarchManager_FindsTheLastFreeTarget_AndSkipsABlastOfNothing()
+    {
+        LevelPlayTests.OpenLevel(1);
+        var all = Enumerable.Range(0, 81).Select(i => new Vector2(i % 9, i / 9)).ToList();
+        // One cell left untargeted, or one piece left on the board: the random tries and then the
+        // full scan find it, wherever it is.
+        var board = (GameObject[,])Game.ItemPool.Clone();
+        Assert.False(MarchManager.Instance.checkMatch(true)); // the game now holds its list of matched cells
+        foreach (var free in all.Where(p => Item((int)p.x, (int)p.y) != null && Item((int)p.x, (int)p.y).ItemType == M_ItemType.Normal))
+        {
+            MarchManager.Instance.UseredTarget = new System.Collections.ArrayList(all.Where(p => p != free).ToList());
+            Assert.Equal(free, MarchManager.Instance.FindSquareMarchTarget(1));
+            MarchManager.Instance.UseredTarget.Clear();
+            Game.m_wholeMarch.Clear();
+            foreach (var p in all) Game.ItemPool[(int)p.x, (int)p.y] = p == free ? board[(int)p.x, (int)p.y] : null;
+            Assert.Equal(free, MarchManager.Instance.FindSquareMarchTarget(1));
+            Assert.False(LevelManager.Instance.NoMoreTarget);
+            Array.Copy(board, Game.ItemPool, 81);
+            Game.m_wholeMarch.Clear();
+        }
+        // An empty cell in the exclusion list blasts nothing.
+        var pair = new System.Collections.ArrayList { new Vector2(1, 1) };
+        Assert.Empty(MarchManager.Instance.checkMultyExplosion(null, new Vector2(1, 1), pair, false));
+    }
+
+    // ------------------------------------------------------------------ demo board
+
+    [Fact]
+    public void ItemCreator_DropsEachItemIntoItsCell()
+    {
+        HostHarness.NewWorld();
+        var floor = EngineHost.NewPrefab("Floor");
+        floor.AddComponent<RectTransform>();
+        var piece = new GameObject("Piece");
+        piece.AddComponent<RectTransform>();
+        var item = new GameObject("Item", typeof(Animation));
+        item.transform.parent = piece.transform;
+        item.GetComponent<Animation>().AddClip(new AnimationClip("ItemDrop", 0.3f), "ItemDrop");
+        EngineHost.AsPrefab(piece);
+        var creator = new GameObject("Creator").AddComponent<ItemCreator>();
+        creator.m_Floors = new[] { floor, floor };
+        creator.m_Items = new[] { piece };
+        EngineHost.RunSeconds(6);
+        var cells = Enumerable.Range(0, creator.transform.childCount).Select(i => creator.transform.GetChild(i))
+            .Where(t => t.name == "Piece(Clone)").Select(t => t.localPosition).ToList();
+        Assert.Equal(81, cells.Count);
+        Assert.Equal(81, cells.Select(p => (Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.y))).Distinct()
+            .Count(c => c.Item1 % 160 == 0 && c.Item2 % 160 == 0 && Math.Abs(c.Item1) <= 640 && Math.Abs(c.Item2) <= 640));
     }
 }
