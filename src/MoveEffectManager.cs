@@ -2046,6 +2046,11 @@ public class MoveEffectManager : MonoBehaviour
         {
             m_finalPos = m_levelManager.m_CollectionPos1;
         }
+        else if (m_item.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3)
+        {
+            m_finalPos = m_levelManager.m_CollectionPos3;
+            index = 3;
+        }
         else
         {
             m_levelManager.UpdateCollectPos();

@@ -283,6 +283,12 @@ public class LevelBoardTests
         Assert.True(lm.SpecialNeeds[2] < 5);
         Assert.Equal(0, lm.SpecialNeeds[1]);
         Assert.Contains(seen, p => p.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3);
+        // a third-slot piece, once collected, counts for the third goal, not the first
+        string first = LevelPlayTests.HeadText("Condition1/NeedCount");
+        MoveEffectManager.Instance.SpecialCollect(seen.First(p => p != null && p.GetComponent<ItemManager>().m_Color == M_ItemColor.Color_specail_Pos3), 0f);
+        EngineHost.RunSeconds(2);
+        Assert.Equal("1/0", LevelPlayTests.HeadText("Condition3/NeedCount"));
+        Assert.Equal(first, LevelPlayTests.HeadText("Condition1/NeedCount"));
     }
 
     [Fact]
