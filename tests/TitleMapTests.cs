@@ -65,7 +65,7 @@ public class TitleMapTests
     }
 
     [Fact]
-    public void WonLevel_NextMarkerUnlocksToItsPicture_ClipsPlayedAreRemoved()
+    public void WonLevel_NextMarkerUnlocksToItsPicture_AndLeavesAsUnlocked_ClipsPlayedAreRemoved()
     {
         string o = Run(() => { Progress(2); UnityEngine.PlayerPrefs.SetInt(M_Functions.LastLevel, 3); M_GameData.setIsOpenNewLevel(true); },
             Guest, "wait 6", "show " + Levels + "/Level(Clone)[2]");
@@ -73,6 +73,15 @@ public class TitleMapTests
         int sounds = MapSounds.Instance.transform.childCount;
         Do("click HeadInMap/Scaler/Head/Golds", "wait 1", "click Shop(Clone)/Scaler/Scaler/Button_Close", "wait 2");
         Assert.Equal(sounds, MapSounds.Instance.transform.childCount);
+
+        // the boss marker 30, once unlocked, leaves with the unlocked boss's exit clip when the map closes
+        Run(() => { Progress(29); UnityEngine.PlayerPrefs.SetInt(M_Functions.LastLevel, 30); M_GameData.setIsOpenNewLevel(true);
+            M_GameData.setPreLevelInMap(1, 10); M_GameData.setMapIndex(1); }, Guest, "wait 6");
+        var stone = UnityEngine.EngineHost.FindPath(Levels).transform.GetChild(19).Find("Level").GetComponent<LevelInMap>().m_AStone.state;
+        string exit = null;
+        stone.Start += (state, track) => { if (track == 3) exit = state.GetCurrent(3).ToString(); };
+        Do("click Maps/Scaler/Panel/MapChild/map_Level/ExMap", "wait 2");
+        Assert.Equal(M_Functions.Level_BOSS_P_out, exit);
     }
 
     [Fact]
