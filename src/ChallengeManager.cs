@@ -22,7 +22,7 @@ public class ChallengeManager : MonoBehaviour {
 	/// <summary>
 	/// Keeps the RandomLoading value unless the level's map file has a CS line.
 	/// </summary>
-	int collegeSkillIndex = (int)M_Functions.RandomLoading;
+	int collegeSkillIndex = M_Functions.RandomLoading;
 
 	void Start () {
         Glb<Aux_UnityAndroid>.Inst.showAdInter("main", null);

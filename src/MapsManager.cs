@@ -156,7 +156,7 @@ public class MapsManager : MonoBehaviour
             // Centres the reached level at x = 70; e.g. a level at x = 300 gives -230, and
             // anything past -1100 is clamped so the map does not scroll beyond its end.
             float m_targetX = 70 - Levels[M_GameData.getLastLevel() > MaxLevel ? Levels.Length - 1 : (M_GameData.getLastLevel() - preLevelInMap - 1)].transform.localPosition.x;
-            int MaxMove = (int)-1100;
+            int MaxMove = -1100;
             if (m_targetX < MaxMove) m_targetX = MaxMove;
             m_transform.localPosition = new Vector2(m_targetX, m_transform.localPosition.y);
         }
