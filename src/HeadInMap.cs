@@ -250,19 +250,19 @@ using DG.Tweening;
 
 	    SpecialOfferButton.SetActive (false);
 
-        bool specialOfferVisible = true;
+        bool specialOfferHidden = true;
 
         if (M_GameData.GetSpecialOffer()) {
             // Checked a second time because GetSpecialOfferTime may end the offer.
             M_GameData.GetSpecialOfferTime();
             if (M_GameData.GetSpecialOffer()) {
                 SpecialOfferButton.SetActive(true);
-                specialOfferVisible = false;
+                specialOfferHidden = false;
                 addListener(SpecialOfferButton);
             }
         }
 
-        if( specialOfferVisible ) {
+        if( specialOfferHidden ) {
             // With no offer shown, the wheel moves up 400 into its place; a second call while
             // still hidden moves it again.
             TurnRewardButton.transform.localPosition += Vector3.up * 400f;
