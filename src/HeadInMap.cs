@@ -172,8 +172,7 @@ using DG.Tweening;
 			m_heart.gameObject.SetActive (false);
 			LifeUnlimitedImage.SetActive (true);
 			AddHeart_Image.SetActive (false);
-			string ss = M_GameData.GetLifeUnlimitedTime ();
-			m_Timer.text =  ss;
+			m_Timer.text =  M_GameData.GetLifeUnlimitedTime ();
 			isTimerStart = true;
 			int time = M_GameData.GetLifeUnlimitedTimeLeft ();
 			
