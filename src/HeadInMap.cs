@@ -172,8 +172,7 @@ using DG.Tweening;
 			m_heart.gameObject.SetActive (false);
 			LifeUnlimitedImage.SetActive (true);
 			AddHeart_Image.SetActive (false);
-			string ss = M_GameData.GetLifeUnlimitedTime ();
-			m_Timer.text =  ss;
+			m_Timer.text =  M_GameData.GetLifeUnlimitedTime ();
 			isTimerStart = true;
 			int time = M_GameData.GetLifeUnlimitedTimeLeft ();
 			
@@ -250,19 +249,19 @@ using DG.Tweening;
 
 	    SpecialOfferButton.SetActive (false);
 
-        bool specialOfferVisible = true;
+        bool specialOfferHidden = true;
 
         if (M_GameData.GetSpecialOffer()) {
             // Checked a second time because GetSpecialOfferTime may end the offer.
             M_GameData.GetSpecialOfferTime();
             if (M_GameData.GetSpecialOffer()) {
                 SpecialOfferButton.SetActive(true);
-                specialOfferVisible = false;
+                specialOfferHidden = false;
                 addListener(SpecialOfferButton);
             }
         }
 
-        if( specialOfferVisible ) {
+        if( specialOfferHidden ) {
             // With no offer shown, the wheel moves up 400 into its place; a second call while
             // still hidden moves it again.
             TurnRewardButton.transform.localPosition += Vector3.up * 400f;
