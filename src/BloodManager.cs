@@ -25,7 +25,7 @@ public class BloodManager : MonoBehaviour {
 	// 外部调用伤害BOSS的方法
 	public void damageIt(){
 		isDamaged = true;
-		GameObject m_Expr = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity).gameObject;
+		GameObject m_Expr = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity).gameObject;
 		m_Expr.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().Boss_LossBlood, this);
 		m_Expr.GetComponent<MeshRenderer>().sortingOrder = 300;
 	}
@@ -41,7 +41,7 @@ public class BloodManager : MonoBehaviour {
 	// 外部调用加血的方法
 	public void fillBlood(){
 		isDamaged = false;
-		GameObject m_Expr = (GameObject)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity).gameObject;
+		GameObject m_Expr = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, transform.position, Quaternion.identity).gameObject;
 		m_Expr.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().Boss_AddBlood, this);
 		m_Expr.GetComponent<MeshRenderer>().sortingOrder = 300;
 	}

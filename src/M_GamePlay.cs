@@ -220,7 +220,7 @@ public class M_GamePlay : MonoBehaviour
     {
         isScoreched = true;
         GameObject canvas = (GameObject)Instantiate(LoadingCanvas, Vector2.zero, Quaternion.identity);
-        LoadingManager loadingCS = (LoadingManager)canvas.GetComponent<LoadingManager>();
+        LoadingManager loadingCS = canvas.GetComponent<LoadingManager>();
         loadingCS.StartLoadedSence();
 
         m_marchManager = MarchManager.Instance;

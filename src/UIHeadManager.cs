@@ -379,7 +379,7 @@ public class UIHeadManager : MonoBehaviour {
 	{
 		GameObject m_starAnimation=ScoreManager.Instance.LightingAUIStar(Vector2.zero,m_StarGos[n].transform.localRotation);
 		m_starAnimation.transform.parent=m_StarGos[n].transform;
-		m_starAnimation.transform.localPosition=(Vector2)new Vector2(18,-258);
+		m_starAnimation.transform.localPosition=new Vector2(18,-258);
 		m_starAnimation.GetComponent<EvaluateAnim>().setShiningStar();
 		// The lit sprite swaps in shortly after the shine animation starts.
 		yield return new WaitForSeconds(0.1f);
@@ -812,8 +812,8 @@ public class UIHeadManager : MonoBehaviour {
 		// The running punch is killed and the scale reset first, so repeated hits restart from
 		// 0.55 instead of stacking scale.
 		m_skillColletion.transform.DOKill();
-		m_skillColletion.transform.localScale=(Vector2)Vector2.one*0.55f;
-		m_skillColletion.transform.DOPunchScale((Vector2)Vector2.one*0.3f,1,10,1);
+		m_skillColletion.transform.localScale=Vector2.one*0.55f;
+		m_skillColletion.transform.DOPunchScale(Vector2.one*0.3f,1,10,1);
 	}
 
 	public void SetCollegeCollectionFull()
@@ -862,8 +862,8 @@ public class UIHeadManager : MonoBehaviour {
 			//切换技能头像
 			if(m_skillCount>1)
 			{
-				m_CollegeSkillPart.transform.localScale=(Vector2)Vector2.one;
-				m_CollegeSkillPart.transform.DOPunchScale((Vector2)Vector2.one*0.8f,1,10,1);
+				m_CollegeSkillPart.transform.localScale=Vector2.one;
+				m_CollegeSkillPart.transform.DOPunchScale(Vector2.one*0.8f,1,10,1);
 				// Sprites are swapped only when the level manager accepts the exchange. Both
 				// branches depend on m_Sprite_Skill and m_Sprite_Skill_N, which nothing here
 				// assigns, so while they are null no swap happens.
