@@ -785,7 +785,7 @@ public class M_GamePlay : MonoBehaviour
                     GameObject m_OrigItem = ItemPool[(int)m_pos.x, (int)m_pos.y];
                     M_ItemColor m_color = m_OrigItem.GetComponent<ItemManager>().m_Color;
 
-                    GameObject m_PreItemEffect = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, m_OrigItem.transform.position, Quaternion.identity)).gameObject;
+                    GameObject m_PreItemEffect = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, m_OrigItem.transform.position, Quaternion.identity).gameObject;
                     m_PreItemEffect.GetComponent<MultyExPlosionEffect>().setAnimation("YZ_RC");
                     switch (a)
                     {
@@ -818,7 +818,7 @@ public class M_GamePlay : MonoBehaviour
         if (M_GameData.m_PreItemUse[2])
         {
             yield return new WaitForSeconds(0.2f);
-            GameObject m_PreItemEffect = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, m_leveManager.m_CollegeCollectionPos, Quaternion.identity)).gameObject;
+            GameObject m_PreItemEffect = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, m_leveManager.m_CollegeCollectionPos, Quaternion.identity).gameObject;
             m_PreItemEffect.GetComponent<MultyExPlosionEffect>().setAnimation("YZ_RC");
             m_PreItemEffect.GetComponent<MeshRenderer>().sortingOrder = 250;
             m_PreItemEffect.transform.localScale = Vector2.one * 1.2f;
@@ -1276,7 +1276,7 @@ public class M_GamePlay : MonoBehaviour
             ItemPool[Mathf.RoundToInt(currentPositionN.x / UnitScale) + 4, Mathf.RoundToInt(currentPositionN.y / UnitScale) + 4] = currentItemN;
             // The fail effect sits 40% of the way from the first piece toward the second.
             Vector2 m_posNow = targetPositionN * 0.6f + currentPositionN * 0.4f;
-            GameObject tempEffect = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, m_posNow, Quaternion.identity)).gameObject;
+            GameObject tempEffect = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, m_posNow, Quaternion.identity).gameObject;
             tempEffect.GetComponent<MeshRenderer>().sortingOrder = 50;
             tempEffect.GetComponent<MultyExPlosionEffect>().setAnimation("huadong_huabudong");
             m_SortExchange.Clear();
@@ -2403,7 +2403,7 @@ public class M_GamePlay : MonoBehaviour
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Five);
                     break;
                 case 1:
-                    GameObject effectCross = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity)).gameObject;
+                    GameObject effectCross = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity).gameObject;
                     effectCross.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_L);
                     METime = 0.2f;
                     m_moveTerms.Clear();
@@ -2413,7 +2413,7 @@ public class M_GamePlay : MonoBehaviour
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Cross);
                     break;
                 case 2:
-                    GameObject effectColumn = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity)).gameObject;
+                    GameObject effectColumn = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity).gameObject;
                     effectColumn.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
                     METime = 0.2f;
                     m_moveTerms.Clear();
@@ -2425,7 +2425,7 @@ public class M_GamePlay : MonoBehaviour
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Four);
                     break;
                 case 3:
-                    GameObject effectRow = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.Euler(0, 0, 90))).gameObject;
+                    GameObject effectRow = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.Euler(0, 0, 90)).gameObject;
                     effectRow.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
                     METime = 0.2f;
                     m_moveTerms.Clear();
@@ -2444,14 +2444,14 @@ public class M_GamePlay : MonoBehaviour
                     StartCoroutine(m_leveManager.addScore(600, scorePos, 0.2f));
                     break;
                 case 1000:
-                    GameObject effect1000 = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity)).gameObject;
+                    GameObject effect1000 = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity).gameObject;
                     effect1000.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_5);
                     METime = 0.2f;
                     StartCoroutine(m_leveManager.addScore(1500, scorePos, 0.2f));
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Five);
                     break;
                 case 1011:
-                    GameObject effect1011 = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity)).gameObject;
+                    GameObject effect1011 = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity).gameObject;
                     effect1011.transform.localScale *= 2f;
                     effect1011.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_L);
                     METime = 0.2f;
@@ -2468,7 +2468,7 @@ public class M_GamePlay : MonoBehaviour
                     {
                         if (offset + posX >= -4 && offset + posX <= 4)
                         {
-                            GameObject effect1012Column = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(offset + posX, posY, -0.01f) * UnitScale, Quaternion.identity)).gameObject;
+                            GameObject effect1012Column = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(offset + posX, posY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
                             effect1012Column.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
                         }
                     }
@@ -2476,7 +2476,7 @@ public class M_GamePlay : MonoBehaviour
                     {
                         if (offset + posY >= -4 && offset + posY <= 4)
                         {
-                            GameObject effect1012Row = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(posX, posY + offset, -0.01f) * UnitScale, Quaternion.Euler(0, 0, 90))).gameObject;
+                            GameObject effect1012Row = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(posX, posY + offset, -0.01f) * UnitScale, Quaternion.Euler(0, 0, 90)).gameObject;
                             effect1012Row.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
                         }
                     }
@@ -2488,7 +2488,7 @@ public class M_GamePlay : MonoBehaviour
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Cross);
                     break;
                 case 1013:
-                    GameObject effect1013 = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity)).gameObject;
+                    GameObject effect1013 = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity).gameObject;
                     effect1013.transform.localScale *= 2f;
                     effect1013.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_L);
                     METime = 0.2f;
@@ -2499,9 +2499,9 @@ public class M_GamePlay : MonoBehaviour
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Cross);
                     break;
                 case 1022:
-                    GameObject effect1022Column = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity)).gameObject;
+                    GameObject effect1022Column = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity).gameObject;
                     effect1022Column.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
-                    GameObject effect1022Row = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.Euler(0, 0, 90))).gameObject;
+                    GameObject effect1022Row = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.Euler(0, 0, 90)).gameObject;
                     effect1022Row.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
                     METime = 0.2f;
                     m_moveTerms.Clear();
@@ -2519,7 +2519,7 @@ public class M_GamePlay : MonoBehaviour
                     {
                         if (offset + posX >= -4 && offset + posX <= 4)
                         {
-                            GameObject effect1023Column = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(offset + posX, posY, -0.01f) * UnitScale, Quaternion.identity)).gameObject;
+                            GameObject effect1023Column = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(offset + posX, posY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
                             effect1023Column.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
                         }
                     }
@@ -2527,7 +2527,7 @@ public class M_GamePlay : MonoBehaviour
                     {
                         if (offset + posY >= -4 && offset + posY <= 4)
                         {
-                            GameObject effect1023Row = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(posX, posY + offset, -0.01f) * UnitScale, Quaternion.Euler(0, 0, 90))).gameObject;
+                            GameObject effect1023Row = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(posX, posY + offset, -0.01f) * UnitScale, Quaternion.Euler(0, 0, 90)).gameObject;
                             effect1023Row.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_lie);
                         }
                     }
@@ -2539,7 +2539,7 @@ public class M_GamePlay : MonoBehaviour
                     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Explosion_Four);
                     break;
                 case 1033:
-                    GameObject effect1033 = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity)).gameObject;
+                    GameObject effect1033 = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, effectPos, Quaternion.identity).gameObject;
                     effect1033.transform.localScale *= 2f;
                     effect1033.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_L);
                     METime = 0.2f;
@@ -3682,7 +3682,7 @@ public class M_GamePlay : MonoBehaviour
     {
         int posX = Mathf.RoundToInt(m_pos.x / UnitScale);
         int posY = Mathf.RoundToInt(m_pos.y / UnitScale);
-        GameObject effect = ((Component)PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(posX, posY, -0.01f) * UnitScale, Quaternion.identity)).gameObject;
+        GameObject effect = PoolMaster.GetInstance().SpawnItem(PoolType.MultyExplosionEffect, new Vector3(posX, posY, -0.01f) * UnitScale, Quaternion.identity).gameObject;
         effect.transform.localScale *= 2f;
         effect.GetComponent<MultyExPlosionEffect>().setAnimation(new M_Functions.AniamtionAction().baozha_L);
         m_moveTerms.Clear();
