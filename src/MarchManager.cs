@@ -1047,7 +1047,6 @@ public class MarchManager : MonoBehaviour {
 			// target cell unless the current side is plain.
 			Vector2 ctarget=targetPositionByIndex+Vector2.one*4;
 			Vector2 ccurrent=currentPositionByIndex+Vector2.one*4;
-			Vector2 ctargetCopy=ctarget;
 
 		if (isLeftBlock) {
 				ctarget = currentPositionByIndex + Vector2.one * 4;
