@@ -439,8 +439,7 @@ public class LevelManager : MonoBehaviour {
 			}
 			else if(type==10)
 				size=0.7f;
-			Sprite sprite=m_Needs[type];
-			m_UIHeadManager.ResetCondition(i+1,sprite,Vector2.one*size,rotation,m_needCounts[i],0);
+			m_UIHeadManager.ResetCondition(i+1,m_Needs[type],Vector2.one*size,rotation,m_needCounts[i],0);
 		}
 		m_UIHeadManager.SetCollectionsPos(isMod_CollegeSkill);
 		m_UIHeadManager.setMaxScore(m_maxScore);
@@ -927,8 +926,7 @@ public class LevelManager : MonoBehaviour {
 		}
 		else
 		{
-			int level=M_GameData.getMapLevel();
-			m_bossManager.BeKilled((level+10)%20==0);
+			m_bossManager.BeKilled((M_GameData.getMapLevel()+10)%20==0);
 			StartCoroutine(WaitBossDead());
 		}
 	}
