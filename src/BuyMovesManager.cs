@@ -145,7 +145,7 @@ public class BuyMovesManager : MonoBehaviour {
 		if (go == Button_Close)
 		{
 			// Closing ends the revive chance, and ReviveTime is reset here.
-			m_levelManager.ReviveTime = 5;   ///在点击close结束的时候复位
+			m_levelManager.ReviveTime = M_Functions.MaxReviveTime;   ///在点击close结束的时候复位
 			M_GamePlay.Instance.m_gameState = M_GameState.playing;
 			isEnd = true;
 			UIMovement.GetInstance().UI_MoveOut(m_transform.gameObject);

@@ -647,7 +647,7 @@ public class LevelManager : MonoBehaviour {
 			m_CollectionRate=1;
 			return;
 		}
-		m_CollectionRate=M_Functions.CollectionRateChange_FailTime[open-1,Mathf.Min(ReviveTime,5)];
+		m_CollectionRate=M_Functions.CollectionRateChange_FailTime[open-1,Mathf.Min(ReviveTime,M_Functions.MaxReviveTime)];
 		if(m_steps==1)
 			m_CollectionRate*=M_Functions.CollectionRateChange_LastStep;
 	}
