@@ -335,9 +335,9 @@ public class LevelManager : MonoBehaviour {
 		}
 	}
 
-	private int[] ReadInts(string t)
+	private int[] ReadInts(string text)
 	{
-		string[] fields=t.Trim().Split(new string[]{"/"},System.StringSplitOptions.RemoveEmptyEntries);
+		string[] fields=text.Trim().Split(new string[]{"/"},System.StringSplitOptions.RemoveEmptyEntries);
 		int[] result=new int[fields.Length];
 		for(int i=0;i<fields.Length;i++)
 		{
@@ -346,19 +346,19 @@ public class LevelManager : MonoBehaviour {
 		return result;
 	}
 
-	private M_GuideInfo ReadGuide(string t)
+	private M_GuideInfo ReadGuide(string text)
 	{
-		string[] f=t.Trim().Split(new string[]{"/"},System.StringSplitOptions.None);
-		System.Globalization.CultureInfo c=System.Globalization.CultureInfo.InvariantCulture;
+		string[] fields=text.Trim().Split(new string[]{"/"},System.StringSplitOptions.None);
+		System.Globalization.CultureInfo culture=System.Globalization.CultureInfo.InvariantCulture;
 		M_GuideInfo info=new M_GuideInfo();
-		info.WindowPos=new Vector2(float.Parse(f[0],c),float.Parse(f[1],c));
-		info.WindowScale=new Vector2(float.Parse(f[2],c),float.Parse(f[3],c));
-		info.HeroPos=int.Parse(f[4]);
-		info.FingerStartPos=new Vector2(float.Parse(f[5],c),float.Parse(f[6],c));
-		info.FingerStopPos=new Vector2(float.Parse(f[7],c),float.Parse(f[8],c));
-		info.FingerMod=int.Parse(f[9]);
-		info.EndMod=int.Parse(f[10]);
-		info.GuideText=f[11].Trim();
+		info.WindowPos=new Vector2(float.Parse(fields[0],culture),float.Parse(fields[1],culture));
+		info.WindowScale=new Vector2(float.Parse(fields[2],culture),float.Parse(fields[3],culture));
+		info.HeroPos=int.Parse(fields[4]);
+		info.FingerStartPos=new Vector2(float.Parse(fields[5],culture),float.Parse(fields[6],culture));
+		info.FingerStopPos=new Vector2(float.Parse(fields[7],culture),float.Parse(fields[8],culture));
+		info.FingerMod=int.Parse(fields[9]);
+		info.EndMod=int.Parse(fields[10]);
+		info.GuideText=fields[11].Trim();
 		return info;
 	}
 
@@ -820,11 +820,11 @@ public class LevelManager : MonoBehaviour {
 	{
 		foreach(Vector2 pos in m_SunPoses)
 		{
-			for(int a=0;a<2;a++)
+			for(int dx=0;dx<2;dx++)
 			{
-				for(int b=0;b<2;b++)
+				for(int dy=0;dy<2;dy++)
 				{
-					SquareManager square=floorPool[(int)pos.x+a,(int)pos.y+b];
+					SquareManager square=floorPool[(int)pos.x+dx,(int)pos.y+dy];
 					if(square.SquareState==M_SquareState.Normal)
 						square.setState(M_SquareState.Frozen1);
 				}
