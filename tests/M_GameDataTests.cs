@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The save-data rules the jobs rest on, through M_GameData over PlayerPrefs in a fresh folder.
+// The save-data rules, through M_GameData over PlayerPrefs in a fresh folder.
 public class M_GameDataTests
 {
 	static void FreshSave()

@@ -1,4 +1,4 @@
-// Issue 9: the map's side screens (hearts, shop, lucky wheel, special offer, videos, analytics),
+// The map's side screens (hearts, shop, lucky wheel, special offer, videos, analytics),
 // each run through the host; the two paid-purchase tests are the only places a purchase succeeds.
 using System.Linq;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 8: the title and map scenes and the way into a level, each job run through the host.
+// The title and map scenes and the way into a level, each run through the host.
 using System.Linq;
 using Host;
 using Xunit;
