@@ -1,7 +1,7 @@
 // The map's popup prefabs: the level popup (PopupManager with its goals and booster slots), the
 // special offer, the lucky wheel (TurnTableManager, its TableManager slice, candle light and
 // PopupReward), the reward pack popup, the map unlock popup with its friend slot, and the map guide.
-// Child names are the ones the scripts look up (shared/jobs.md Appendix A).
+// Child names are the ones the scripts look up.
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Prefabs.Kit;
