@@ -151,7 +151,7 @@ namespace Ihaius
 
 		private Transform NewInstance(PrefabPool pool)
 		{
-			Transform inst = (Transform)Object.Instantiate(pool.prefab);
+			Transform inst = Object.Instantiate(pool.prefab);
 			inst.parent = transform;
 			m_owners[inst] = pool;
 			return inst;
