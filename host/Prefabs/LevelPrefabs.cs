@@ -205,8 +205,8 @@ namespace Host.Prefabs
         {
             var book = StoneLike("Book", M_ItemType.Book, null, false,
                 A("shu_1_XH", 1f), A("shu_2_XH", 1f), A("shu_3_XH", 1f), A("shu_3_TC", 0.5f), A("shu_2_TC", 0.5f), A("shu_1_TC", 0.5f));
-            // A cleared book flies to the Book goal (Collections.Book = 10).
-            book.GetComponent<ItemManager>().m_Color = (M_ItemColor)10;
+            // A cleared book flies to the Book goal.
+            book.GetComponent<ItemManager>().m_Color = (M_ItemColor)Collections.Book;
             return book;
         }
 
