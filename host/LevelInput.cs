@@ -98,7 +98,7 @@ namespace Host
             for (int x = 0; x < 9; x++) sb.Append(x).Append("  ");
             bool floors = false;
             foreach (var f in gp.FloorPool)
-                if (f != null && (int)f.SquareState > 1) floors = true;
+                if (f != null && (int)f.SquareState > (int)M_SquareState.Normal) floors = true;
             if (!floors) return sb.ToString();
             sb.Append("\n  floor:\n");
             for (int y = 8; y >= 0; y--)
@@ -118,11 +118,11 @@ namespace Host
             int s = (int)f.SquareState;
             if (f.isBossPosition || s == (int)M_SquareState.Boss || s == (int)M_SquareState.BossBlock) return "bs";
             if (s == 0) return "  ";
-            if (s == 1) return "..";
-            if (s >= 2 && s <= 4) return "s" + (s - 1);
-            if (s >= 5 && s <= 8) return "i" + (s - 4);
-            if (s >= 16 && s <= 18) return "l" + (s - 15);
-            if (s >= 22 && s <= 24) return "k" + (s - 21);
+            if (s == (int)M_SquareState.Normal) return "..";
+            if (s >= (int)M_SquareState.Block1 && s <= (int)M_SquareState.Block3) return "s" + (s - 1);
+            if (s >= (int)M_SquareState.Frozen1 && s <= (int)M_SquareState.Frozen4) return "i" + (s - 4);
+            if (s >= (int)M_SquareState.Lock1 && s <= (int)M_SquareState.Lock3) return "l" + (s - 15);
+            if (s >= (int)M_SquareState.Book1 && s <= (int)M_SquareState.Book3) return "k" + (s - 21);
             switch ((M_SquareState)s)
             {
                 case M_SquareState.SantaGift: return "gf";
