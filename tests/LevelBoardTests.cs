@@ -202,8 +202,7 @@ public class LevelBoardTests
         Func<int, int, bool> big = (x, y) => On(x, y, f => f.SquareState == M_SquareState.Block2);
         Assert.Equal("s2", Floor(1, 4));
         Assert.Equal("St", Cell(1, 4));
-        var s = SwapHitting(big, true);
-        Play(s);
+        Play(SwapHitting(big, true));
         Assert.Contains("s1", Enumerable.Range(0, 9).Select(x => Floor(x, 4)));
 
         // Books (level 12): a match beside a one-layer book opens it and it flies to the goal.

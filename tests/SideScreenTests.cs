@@ -102,12 +102,11 @@ public class SideScreenTests
     [Fact]
     public void RewardedVideos_GrantHeartAndDoubleWheelPrize()
     {
-        int before = 0;
-        string o = Run(() => { M_GameData.setHeart(2); AndroidDevice.VideoReady = true; },
+        Run(() => { M_GameData.setHeart(2); AndroidDevice.VideoReady = true; },
             Guest, "wait 3", "click " + Head + "/Heart", "wait 1", "click " + More + "/AdsButton", "wait 1",
             "click GetMore(Clone)/Scaler/Scaler/Button_Close", "wait 1");
         Assert.Equal(3, M_GameData.getHeart());
-        before = Owned() + M_GameData.GetPlayerGold();
+        int before = Owned() + M_GameData.GetPlayerGold();
         string w = Do("click HeadInMap/Scaler/TurnRewardButton", "wait 1", "click " + Wheel + "/RewardTable/Button",
             "wait 5", "click " + Reward + "/Open_Ads", "wait 1", "show " + Reward + "/Rewards");
         Assert.Matches("Rewards/Text = \"x(2|6|100|300)\"", w);

@@ -192,9 +192,9 @@ public class TitleMapTests
     [Fact]
     public void Play_WithNoHeart_OpensTheHeartsPopup()
     {
-        string o = Run(() => Progress(2), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1");
+        Run(() => Progress(2), Guest, "wait 3", "click " + Levels + "/Level(Clone)[1]", "wait 1");
         M_GameData.setHeart(0);
-        o = Do("click " + Popup + "/Play", "wait 1", "show");
+        string o = Do("click " + Popup + "/Play", "wait 1", "show");
         Assert.Contains("scene: MapSence", o);
         Assert.Contains("GetMore(Clone)/Scaler/Scaler/Background_Level/RefillLives/GoldBar/Text_Count = \"200\"", o);
     }
