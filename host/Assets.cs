@@ -34,9 +34,7 @@ namespace Host
         /// <summary>A silent clip with this name (one second long).</summary>
         public static AudioClip Clip(string name)
         {
-            var c = AudioClip.Create(name, 44100, 1, 44100, false);
-            c.name = name;
-            return c;
+            return AudioClip.Create(name, 44100, 1, 44100, false);
         }
 
         /// <summary>One animation of a skeleton: its length and its events as ("name", time) pairs.</summary>
