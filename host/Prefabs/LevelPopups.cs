@@ -170,7 +170,8 @@ namespace Host.Prefabs
             }
             return r;
         }
-            /// <summary>LevelManager.m_GoldKey: a hidden key (GoldKeyManager) with its find effect.</summary>
+
+        /// <summary>LevelManager.m_GoldKey: a hidden key (GoldKeyManager) with its find effect.</summary>
         public static GameObject GoldKey()
         {
             var root = Prefab("GoldKey");
