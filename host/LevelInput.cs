@@ -13,7 +13,7 @@ namespace Host
         {
             float unit = M_GamePlay.Instance != null ? M_GamePlay.Instance.UnitScale : 160f;
             var world = new Vector3((x - 4) * unit, (y - 4) * unit, 0);
-            if (M_GamePlay.Instance != null) world = M_GamePlay.Instance.transform.TransformPoint(new Vector3((x - 4) * unit, (y - 4) * unit, 0));
+            if (M_GamePlay.Instance != null) world = M_GamePlay.Instance.transform.TransformPoint(world);
             var s = Camera.main.WorldToScreenPoint(world);
             return new Vector3(s.x, s.y, 0);
         }
